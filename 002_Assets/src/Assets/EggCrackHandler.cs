@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class EggCrackHandler : MonoBehaviour {
+
+	public MeshRenderer MeshToCrack;
+
+	public EggController controller;
+
+	private int currentCrackLevel;
+
+	private float HealthToReachFullCrack = 20;
+
+	void Start () {
+		controller.HealthChanged += CheckCracks;
+		SetCrack(0);
+		MeshToCrack.materials[1].mainTextureOffset = new Vector2(Random.Range(0,1f), Random.Range(0,1f));
+	}
+
+	private void CheckCracks() {
+
+
+		var currentHealth = (float)controller.Health;
+
+		float alpha = 1- (currentHealth -HealthToReachFullCrack) / (controller.MaxHealth - HealthToReachFullCrack);
+		SetCrack(alpha);
+	}
+
+	private void SetCrack(float alphaColor) {
+		alphaColor = Mathf.Clamp01(alphaColor);
+		Color clr = Color.white;
+		clr.a = alphaColor;
+		MeshToCrack.materials[1].color = clr;
+	}
+}

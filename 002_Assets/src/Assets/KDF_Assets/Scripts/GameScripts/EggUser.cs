@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class EggUser : EggObject
+{
+
+    // Use this for initialization
+    void Start()
+    {
+        
+    }
+}

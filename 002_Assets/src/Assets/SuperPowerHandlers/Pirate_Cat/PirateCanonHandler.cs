@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PirateCanonHandler : MonoBehaviour {
+    public GameObject HatchOpen;
+    public GameObject HatchClose;
+    public GameObject Canon;
+}

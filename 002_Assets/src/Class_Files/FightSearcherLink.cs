@@ -1,0 +1,11 @@
+public class FightSearcherLink : Singleton<FightSearcherLink>
+{
+	public VersusMainHandler VersusHandleL;
+
+	public static VersusMainHandler VersusHandle;
+
+	private void Start()
+	{
+		VersusHandle = VersusHandleL;
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+							 
+public class StoreCardInterface : MonoBehaviour {
+	
+	public StoreManager.StoreItemObject StoreItemInside{get; protected set;}
+	public bool PromotionActive = false;
+}
