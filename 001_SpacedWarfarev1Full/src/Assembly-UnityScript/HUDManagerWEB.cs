@@ -6,23 +6,6 @@ using UnityScript.Lang;
 [Serializable]
 public class HUDTargetWEB
 {
-	[Serializable]
-	public enum RotationType
-	{
-		NoneRotating = 0,
-		FollowTarget = 1,
-		RotateConstantly = 2
-	}
-
-	[Serializable]
-	public enum ScaleType
-	{
-		Linear = 0,
-		Quadratic = 1,
-		Cubic = 2,
-		Exponential = 3
-	}
-
 	public Texture2D _texture;
 
 	public Vector2 _boundDistance = new Vector2(3f, 25f);
@@ -52,6 +35,8 @@ public class HUDTargetWEB
 	public Vector2 _boundScaleRotation = new Vector2(0.75f, 1.25f);
 
 	public float _scaleRotationPeriod = 90f;
+
+	public bool _isSniperMode;
 
 	private Rect[] _availableAreas;
 

@@ -225,49 +225,49 @@ public class ControllerGUIDebugHUDManager : MonoBehaviour
 				managerHUD.hudConfigurationList[0].targetInvisible._rotationType = (RotationType)(((oldID + 1) % 3));
 			}
 				
-			GUI.Label(new Rect(Screen.width * 0.58f, Screen.height * (0.7f), Screen.width * 0.35f, Screen.height * 0.09f), managerHUD.hudConfigurationList[0].targetVisible._boundDistance.x + " Distance " + managerHUD.hudConfigurationList[0].targetVisible._boundDistance.y);
+			GUI.Label(new Rect(Screen.width * 0.58f, Screen.height * (0.7f), Screen.width * 0.35f, Screen.height * 0.09f), managerHUD.hudConfigurationList[0].targetInvisible._boundDistance.x + " Distance " + managerHUD.hudConfigurationList[0].targetInvisible._boundDistance.y);
 				
 			//Adjust minimum distance boundary
 			if(GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.725f, Screen.width * 0.05f, Screen.height * 0.05f), "+"))
 			{
-				managerHUD.hudConfigurationList[0].targetVisible._boundDistance.x += 1;
+				managerHUD.hudConfigurationList[0].targetInvisible._boundDistance.x += 1;
 			}
 			if(GUI.Button(new Rect(Screen.width * 0.59f, Screen.height * 0.725f, Screen.width * 0.05f, Screen.height * 0.05f), "-"))
 			{
-				managerHUD.hudConfigurationList[0].targetVisible._boundDistance.x -= 1;
+				managerHUD.hudConfigurationList[0].targetInvisible._boundDistance.x -= 1;
 			}
 			
 			//Adjust maximum distance boundary
 			if(GUI.Button(new Rect(Screen.width * 0.87f, Screen.height * 0.725f, Screen.width * 0.05f, Screen.height * 0.05f), "+"))
 			{
-				managerHUD.hudConfigurationList[0].targetVisible._boundDistance.y += 1;
+				managerHUD.hudConfigurationList[0].targetInvisible._boundDistance.y += 1;
 			}
 			if(GUI.Button(new Rect(Screen.width * 0.94f, Screen.height * 0.725f, Screen.width * 0.05f, Screen.height * 0.05f), "-"))
 			{
-				managerHUD.hudConfigurationList[0].targetVisible._boundDistance.y -= 1;
+				managerHUD.hudConfigurationList[0].targetInvisible._boundDistance.y -= 1;
 			}
 			
 			
-			GUI.Label(new Rect(Screen.width * 0.58f, Screen.height * (0.8f), Screen.width * 0.35f, Screen.height * 0.09f), managerHUD.hudConfigurationList[0].targetVisible._boundScale.x + " Scale " + managerHUD.hudConfigurationList[0].targetVisible._boundScale.y);
+			GUI.Label(new Rect(Screen.width * 0.58f, Screen.height * (0.8f), Screen.width * 0.35f, Screen.height * 0.09f), managerHUD.hudConfigurationList[0].targetInvisible._boundScale.x + " Scale " + managerHUD.hudConfigurationList[0].targetInvisible._boundScale.y);
 				
 			//Adjust minimum scale boundary
 			if(GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.825f, Screen.width * 0.05f, Screen.height * 0.05f), "+"))
 			{
-				managerHUD.hudConfigurationList[0].targetVisible._boundScale.x += 0.1f;
+				managerHUD.hudConfigurationList[0].targetInvisible._boundScale.x += 0.1f;
 			}
 			if(GUI.Button(new Rect(Screen.width * 0.59f, Screen.height * 0.825f, Screen.width * 0.05f, Screen.height * 0.05f), "-"))
 			{
-				managerHUD.hudConfigurationList[0].targetVisible._boundScale.x -= 0.1f;
+				managerHUD.hudConfigurationList[0].targetInvisible._boundScale.x -= 0.1f;
 			}
 			
 			//Adjust maximum scale boundary
 			if(GUI.Button(new Rect(Screen.width * 0.87f, Screen.height * 0.825f, Screen.width * 0.05f, Screen.height * 0.05f), "+"))
 			{
-				managerHUD.hudConfigurationList[0].targetVisible._boundScale.y += 0.1f;
+				managerHUD.hudConfigurationList[0].targetInvisible._boundScale.y += 0.1f;
 			}
 			if(GUI.Button(new Rect(Screen.width * 0.94f, Screen.height * 0.825f, Screen.width * 0.05f, Screen.height * 0.05f), "-"))
 			{
-				managerHUD.hudConfigurationList[0].targetVisible._boundScale.y -= 0.1f;
+				managerHUD.hudConfigurationList[0].targetInvisible._boundScale.y -= 0.1f;
 			}
 				
 			//Change the texture of the current target

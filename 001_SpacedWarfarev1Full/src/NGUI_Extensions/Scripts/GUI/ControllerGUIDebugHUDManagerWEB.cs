@@ -59,7 +59,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			}
 			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale Type:", managerHUD.targetVisible._scaleType)) )
 			{
-				HUDTargetWEB.ScaleType	newType = ( HUDTargetWEB.ScaleType )( ( ( int )managerHUD.targetVisible._scaleType + 1 ) % 4 );
+				ScaleType	newType = ( ScaleType )( ( ( int )managerHUD.targetVisible._scaleType + 1 ) % 4 );
 				managerHUD.targetVisible._scaleType = newType;
 			}
 			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Dynamic Colors:", ( ! managerHUD.targetVisible._dynamicColors ? " OFF " : " ON "))) )
@@ -72,7 +72,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			}
 			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Rotation Type:", managerHUD.targetVisible._rotationType)) )
 			{
-				HUDTargetWEB.RotationType	newType2 = ( HUDTargetWEB.RotationType )( ( ( int )managerHUD.targetVisible._rotationType + 1 ) % 3 );
+				RotationType	newType2 = ( RotationType )( ( ( int )managerHUD.targetVisible._rotationType + 1 ) % 3 );
 				managerHUD.targetVisible._rotationType = newType2;
 			}
 
@@ -123,7 +123,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			}
 			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale Type:", managerHUD.targetInvisible._scaleType)) )
 			{
-				HUDTargetWEB.ScaleType	newType3 = ( HUDTargetWEB.ScaleType )( ( ( int )managerHUD.targetInvisible._scaleType + 1 ) % 4 );
+				ScaleType	newType3 = ( ScaleType )( ( ( int )managerHUD.targetInvisible._scaleType + 1 ) % 4 );
 				managerHUD.targetInvisible._scaleType = newType3;
 			}
 			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Dynamic Colors:", ( ! managerHUD.targetInvisible._dynamicColors ? " OFF " : " ON "))) )
@@ -136,7 +136,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			}
 			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Rotation Type:", managerHUD.targetInvisible._rotationType)) )
 			{
-				HUDTargetWEB.RotationType	newType4 = ( HUDTargetWEB.RotationType )( ( ( int )managerHUD.targetInvisible._rotationType + 1 ) % 3 );
+				RotationType	newType4 = ( RotationType )( ( ( int )managerHUD.targetInvisible._rotationType + 1 ) % 3 );
 				managerHUD.targetInvisible._rotationType = newType4;
 			}
 

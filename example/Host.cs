@@ -1,0 +1,72 @@
+// The host's part: what the Unity player does around the game's scripts. It builds the scenes in code
+// (scene files are not written), runs frames and turns command lines into input.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Host
+{
+	/// <summary>A fresh player with every scene of both games registered.</summary>
+	public static void Boot()
+	{
+		Player.Reset();
+		HudScenes.Register();
+	}
+
+	public static void Main(string[] args)
+	{
+		Boot();
+		Player.Start(args.Length > 0 ? args[0] : "01 MainMenu");
+		Player.Frame();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
+			Console.WriteLine("> " + line);
+			Execute(line);
+		}
+	}
+
+	/// <summary>Runs one command line (see README).</summary>
+	public static void Execute(string line)
+	{
+		string[] words = line.Trim().Split(' ', 2);
+		string rest = words.Length > 1 ? words[1].Trim() : "";
+		switch (words[0])
+		{
+			case "wait": Player.Wait(Float(rest)); break;
+			case "click": Click(rest); break;
+			case "tap":
+				string[] xy = rest.Split(' ');
+				Input.Tap(Float(xy[0]), Float(xy[1]));
+				Player.Wait(2 * Player.FrameStep);
+				break;
+			case "key": Input.PressKey(Enum.Parse<KeyCode>(rest)); Player.Frame(); break;
+			case "show": Console.Write(Show()); break;
+			default: Console.WriteLine("unknown command: " + words[0]); break;
+		}
+	}
+
+	static float Float(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+	/// <summary>Clicks the IMGUI button whose caption is (or starts with) the name, as drawn in the last frame.</summary>
+	public static bool Click(string name)
+	{
+		var buttons = GUI.lastFrame.Where(d => d.kind == "button" && d.text != null).ToList();
+		var button = buttons.FirstOrDefault(d => d.text.Trim() == name) ?? buttons.FirstOrDefault(d => d.text.Trim().StartsWith(name));
+		if (button == null) { Console.WriteLine("nothing to click called " + name); return false; }
+		GUI.Click(button.rect.center);
+		Player.Frame();
+		return true;
+	}
+
+	/// <summary>The visible labels and buttons, and the last frame's IMGUI draws.</summary>
+	public static string Show()
+	{
+		var text = new StringWriter();
+		foreach (var d in GUI.lastFrame) text.WriteLine("  " + d);
+		return text.ToString();
+	}
+}
