@@ -30,7 +30,7 @@ namespace UnityEngine
 		/// <summary>Forget everything: objects, scenes, time, input, prefs (a fresh player).</summary>
 		public static void Reset()
 		{
-			foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
+			foreach (var g in Roots().ToList()) Destroy(g.gameObject);
 			objects.Clear(); kept.Clear(); scenes.Clear(); prefabs.Clear(); pendingStart.Clear(); started.Clear(); awoken.Clear();
 			invokes.Clear(); routines.Clear(); later.Clear(); sceneOrder.Clear();
 			deferredAwake = null; pendingScene = null; currentScene = null; buildingPrefab = false;

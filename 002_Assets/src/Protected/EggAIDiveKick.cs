@@ -260,7 +260,7 @@ public class EggAIDiveKick : EggObject {
 
     private void groundedCheck()
     {
-        if (this.eggCpu.currentEggState == EggController.EggState.OnGround || this.eggCpu.currentEggState == EggController.EggState.CrashedWithOtherEgg || this.eggCpu.currentEggState == EggController.EggState.OnBorderEntered)
+        if (this.eggCpu.currentEggState == EggController.EggState.OnGroundEntered || this.eggCpu.currentEggState == EggController.EggState.CrashedWithOtherEgg || this.eggCpu.currentEggState == EggController.EggState.OnBorderEntered)
         {
             this.behaviourState = EggAIDiveKick.eggBehaviourState.ReadyToAct;
         }

@@ -88,7 +88,7 @@ public class EggUnlockGUIHelper : MonoBehaviour
 
 	private void PopThisCard()
 	{
-		AdManager.ShowBanner();
+		AdManager.ShowBanner(true);
 		EggUnlockParent.SetActive(true);
 		EggUnlockParent.transform.localScale = Vector3.zero;
 		float num = 1.6f;
@@ -131,11 +131,11 @@ public class EggUnlockGUIHelper : MonoBehaviour
 			{
 				if (InsideIsRace)
 				{
-					Singleton<EggTypeManager>.Instance.BuyEggRace(RaceInside, isTutorialPurchase: false, PurchaseHandler);
+					Singleton<EggTypeManager>.Instance.BuyEggRace(RaceInside, ShowQuestion: false, PurchaseHandler);
 				}
 				else
 				{
-					Singleton<EggTypeManager>.Instance.BuyEggCard(EggInside, isTutorialPurchase: false, PurchaseHandler);
+					Singleton<EggTypeManager>.Instance.BuyEggCard(EggInside, ShowQuestion: false, PurchaseHandler);
 				}
 			}
 			else

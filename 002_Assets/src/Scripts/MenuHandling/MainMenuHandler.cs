@@ -247,7 +247,7 @@ public class MainMenuHandler : Singleton<MainMenuHandler>
             StartCoroutine(StartEndlessGame(true));
           }
         });
-        YesNoHandle.Instance.SetPrice(3);
+        YesNoHandle.Instance.SetPrice(3, true);
       }
     }
     else if (go == InfoButton.gameObject)

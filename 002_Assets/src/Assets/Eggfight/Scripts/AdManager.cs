@@ -251,7 +251,7 @@ public class AdManager : Singleton<AdManager>
             {
                 if (result == ShowResult.Finished)
                 {
-                    if (item.Type == StoreManager.StoreItemObject.StoreItemType.Gold)
+                    if (item.Type == StoreManager.StoreItemObject.StoreItemType.GoldPack)
                     {
                         UserManager.GoldCount += item.Amonth;
                     }

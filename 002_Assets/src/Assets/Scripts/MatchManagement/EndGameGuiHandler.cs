@@ -86,7 +86,7 @@ public class EndGameGuiHandler : MonoBehaviour
         else
             EggPicture.mainTexture = Resources.Load<Texture>("GO_CrackedEgg");
 
-        AdManager.ShowBanner();
+        AdManager.ShowBanner(true);
 
 		if(MatchManager.CurrentGameMode == MatchManager.GameType.Endless)
 			StartCoroutine(GiveGoldForEndlessMode());

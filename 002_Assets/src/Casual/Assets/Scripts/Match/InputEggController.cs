@@ -9,6 +9,7 @@ public class InputEggController : MonoBehaviour
     {
         diveAndKick,
         SwipeAndKick,
+        TapToScreen,
         NAN
     }
 

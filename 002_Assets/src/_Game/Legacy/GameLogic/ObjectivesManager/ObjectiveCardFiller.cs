@@ -67,7 +67,7 @@ public class ObjectiveCardFiller : MonoBehaviour {
 		}
 	
 		
-		if(ObjectiveToFill.ObjectiveType == ObjManager.ObjectivesType.TimedObjective){
+		if(ObjectiveToFill.ObjectiveType == ObjectiveHolder.ObjectiveGroupType.Daily){
 			InvokeRepeating("UpdateDailyCountDown",0,1);
 		}
 		ObjectiveInside = ObjectiveToFill;
@@ -104,6 +104,6 @@ public class ObjectiveCardFiller : MonoBehaviour {
 					}
 				}
 			},null);
-		Singleton<YesNoHandle>.Instance.SetPrice(Price);
+		Singleton<YesNoHandle>.Instance.SetPrice(Price, true);
 	}
 }

@@ -23,7 +23,7 @@ public class StoreCardHandler : StoreCardInterface {
 		this.PromotionActive = promotion;
 		this.StoreItemInside = item;
 		
-		if(item.Sponsor == StoreManager.StoreItemObject.SponsorType.Nobody){
+		if(item.Sponsor == StoreManager.StoreItemObject.SponsorType.None){
 			PriceLabel.text = StoreItemInside.GetFormatedPrice();
 		}else{
 			if(item.Sponsor == StoreManager.StoreItemObject.SponsorType.FacebookFriend)
