@@ -12,6 +12,7 @@ public static class Host
 	public static void Boot()
 	{
 		Player.Reset();
+		EggFightScenes.Register();
 		HudScenes.Register();
 	}
 
@@ -44,6 +45,12 @@ public static class Host
 				Player.Wait(2 * Player.FrameStep);
 				break;
 			case "key": Input.PressKey(Enum.Parse<KeyCode>(rest)); Player.Frame(); break;
+			case "collide":
+				string[] c = rest.Split(' ');
+				Vector3 at = c.Length > 3 ? new Vector3(Float(c[2]), Float(c[3]), 0) : Vector3.zero;
+				if (!Player.Collide(GameObject.Find(c[0]), GameObject.Find(c[1]), at)) Console.WriteLine("nothing to collide called " + c[0] + " or " + c[1]);
+				Player.Frame();
+				break;
 			case "show": Console.Write(Show()); break;
 			default: Console.WriteLine("unknown command: " + words[0]); break;
 		}
@@ -51,9 +58,11 @@ public static class Host
 
 	static float Float(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-	/// <summary>Clicks the IMGUI button whose caption is (or starts with) the name, as drawn in the last frame.</summary>
+	/// <summary>Clicks the active NGUI object called NAME, else the IMGUI button whose caption is (or starts with)
+	/// the name, as drawn in the last frame.</summary>
 	public static bool Click(string name)
 	{
+		if (NGUIHost.Click(name)) { Player.Frame(); return true; }
 		var buttons = GUI.lastFrame.Where(d => d.kind == "button" && d.text != null).ToList();
 		var button = buttons.FirstOrDefault(d => d.text.Trim() == name) ?? buttons.FirstOrDefault(d => d.text.Trim().StartsWith(name));
 		if (button == null) { Console.WriteLine("nothing to click called " + name); return false; }
@@ -66,6 +75,7 @@ public static class Host
 	public static string Show()
 	{
 		var text = new StringWriter();
+		foreach (var line in NGUIHost.Show().Split('\n', StringSplitOptions.RemoveEmptyEntries)) text.WriteLine("  " + line);
 		foreach (var d in GUI.lastFrame) text.WriteLine("  " + d);
 		return text.ToString();
 	}

@@ -276,6 +276,18 @@ namespace UnityEngine
 			Broadcast("OnLevelWasLoaded", Application.loadedLevel);
 		}
 
+		/// <summary>The host reports a contact: OnCollisionEnter to the scripts of both objects (false if one is missing).</summary>
+		public static bool Collide(GameObject a, GameObject b, Vector3 point)
+		{
+			if (a == null || b == null) return false;
+			foreach (var (self, other) in new[] { (a, b), (b, a) })
+			{
+				var hit = new Collision { gameObject = other, contacts = new[] { new ContactPoint { point = point, thisCollider = self.GetComponent<Collider>(), otherCollider = other.GetComponent<Collider>() } } };
+				foreach (var mb in self.components.OfType<MonoBehaviour>().ToList()) if (Live(mb)) Send(mb, "OnCollisionEnter", hit);
+			}
+			return true;
+		}
+
 		// ---------------- Invoke, coroutines, timers ----------------
 		class Invocation { public MonoBehaviour mb; public string method; public float at, repeat; }
 		static readonly List<Invocation> invokes = new List<Invocation>();
