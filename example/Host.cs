@@ -14,6 +14,10 @@ public static class Host
 		Player.Reset();
 		EggFightScenes.Register();
 		HudScenes.Register();
+		// EGGFIGHT_IOS_VERSION (e.g. 7): the device is an iPhone on that iOS (local multiplayer needs 7 or later).
+		string ios = Environment.GetEnvironmentVariable("EGGFIGHT_IOS_VERSION");
+		Application.platform = string.IsNullOrEmpty(ios) ? RuntimePlatform.LinuxPlayer : RuntimePlatform.IPhonePlayer;
+		SystemInfo.operatingSystem = string.IsNullOrEmpty(ios) ? Environment.OSVersion.ToString() : "iPhone OS " + ios + (ios.Contains('.') ? "" : ".0");
 	}
 
 	public static void Main(string[] args)
@@ -28,6 +32,7 @@ public static class Host
 			Console.WriteLine("> " + line);
 			Execute(line);
 		}
+		Player.SendToAll("OnApplicationQuit");
 	}
 
 	/// <summary>Runs one command line (see README).</summary>

@@ -129,7 +129,12 @@ namespace UnityEngine
 		public Texture mainTexture;
 		public Shader shader;
 		public Material() { }
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; }
+		public Material(Material source)
+		{
+			color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name;
+			mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
+			foreach (var p in source.props) props[p.Key] = p.Value;
+		}
 		public Material(Shader shader) { this.shader = shader; }
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
 		public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; props[prop] = c; }
@@ -149,10 +154,19 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material = new Material();
-		public Material sharedMaterial { get => material; set => material = value; }
-		public Material[] materials { get => new[] { material }; set => material = value.FirstOrDefault(); }
-		public Material[] sharedMaterials { get => materials; set => materials = value; }
+		// As in Unity: material(s) are this renderer's own copies, made at first use (so an instantiated copy does
+		// not share them with its prefab); sharedMaterial(s) are the ones it holds, maybe shared.
+		Material[] mats = { new Material() };
+		int ownedBy;
+		Material[] Own()
+		{
+			if (ownedBy != GetInstanceID()) { mats = mats.Select(m => m == null ? null : new Material(m)).ToArray(); ownedBy = GetInstanceID(); }
+			return mats;
+		}
+		public Material material { get => Own()[0]; set => Own()[0] = value; }
+		public Material sharedMaterial { get => mats[0]; set => mats[0] = value; }
+		public Material[] materials { get => (Material[])Own().Clone(); set { mats = (Material[])value.Clone(); ownedBy = GetInstanceID(); } }
+		public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
 		public bool isVisible { get; private set; }
 		public int sortingOrder;
 		public string sortingLayerName;

@@ -219,10 +219,12 @@ namespace UnityEngine
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			Vector3 pos = position; Quaternion rot = rotation;
+			bool wasActive = gameObject.activeInHierarchy;
 			parentT?.children.Remove(this);
 			parentT = p;
 			p?.children.Add(this);
 			if (worldPositionStays) { position = pos; rotation = rot; }
+			if (wasActive != gameObject.activeInHierarchy) Player.ActiveChanged(gameObject, !wasActive);
 		}
 		public Transform root => parentT == null ? this : parentT.root;
 		public int childCount => children.Count;

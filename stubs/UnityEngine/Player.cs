@@ -123,6 +123,7 @@ namespace UnityEngine
 
 		internal static void ActiveChanged(GameObject g, bool nowActive)
 		{
+			if (g.isPrefab || g.destroyed) return;
 			foreach (Transform t in g.transform.SelfAndDescendants())
 				foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
 				{
@@ -144,9 +145,14 @@ namespace UnityEngine
 		{
 			if (o is GameObject g)
 			{
-				foreach (Transform t in g.transform.SelfAndDescendants().Reverse().ToList())
+				// As in Unity: every script hears OnDisable, then OnDestroy, before any part is gone.
+				var tree = g.transform.SelfAndDescendants().Reverse().ToList();
+				var scripts = tree.SelectMany(t => t.gameObject.components.OfType<MonoBehaviour>()).Where(mb => !mb.destroyed && awoken.Contains(mb)).ToList();
+				foreach (var mb in scripts) if (mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "OnDisable");
+				foreach (var mb in scripts) { Send(mb, "OnDestroy"); CancelInvoke(mb, null); StopCoroutines(mb, null, null); }
+				foreach (var t in tree)
 				{
-					foreach (var c in t.gameObject.components.ToList()) DestroyComponent(c);
+					foreach (var c in t.gameObject.components) c.destroyed = true;
 					t.gameObject.destroyed = true;
 				}
 				g.transform.SetParent(null, false);

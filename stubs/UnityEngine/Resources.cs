@@ -40,7 +40,8 @@ namespace UnityEngine
 			if (prefab != null && type.IsInstanceOfType(prefab)) return prefab;
 			if (type.IsAssignableFrom(typeof(TextAsset)))
 			{
-				string file = Directory.Exists(folder) ? Directory.GetFiles(folder, path + ".*").FirstOrDefault() : null;
+				string dir = Path.Combine(folder, Path.GetDirectoryName(path));
+				string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
 				if (file != null) return new TextAsset { name = path, text = File.ReadAllText(file) };
 			}
 			if (type.IsAssignableFrom(typeof(Texture2D))) return new Texture2D(64, 64) { name = path };

@@ -156,6 +156,7 @@ public class ObjManager : Singleton<ObjManager>
                     ObjSkipped(CurrentObjectiveList[i]);
                 }
                 CompleteObjective(i);
+                UpdateMissionCards();
                 break;
             }
         }
@@ -619,6 +620,7 @@ public class ObjManager : Singleton<ObjManager>
     {
         SetToTime();
         SetNewObjective(0);
+        UpdateMissionCards();
     }
 
     public DateTime DailyToTime { get; private set; }

@@ -518,7 +518,7 @@ public class StoreManager : Singleton<StoreManager>
             TimeSpan span = DateTime.Now - converted;
             return (long)span.TotalSeconds;
         }
-        return (long)(ServerEpoch + (Time.time - ServerSyncLocal));
+        return ServerEpoch + (long)(Time.time - ServerSyncLocal);
     }
 
     public static DateTime GetDateFromEpoch(long epochToParse)

@@ -588,6 +588,7 @@ public class EggController : MonoBehaviour
 							{
 								GameEventManager.TriggerAssKick();
 								AssKickUsed = true;
+								MatchManager.PerfectHitCount++;
 							}
 							if (FirstHitGameTime == 0 )
 							{

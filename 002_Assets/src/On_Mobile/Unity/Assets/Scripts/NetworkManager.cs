@@ -60,18 +60,48 @@ public class NetworkManager : Singleton<NetworkManager>
 
     private float LastPosSyncTime = float.MinValue;
 
+    private static GameCenterMatch Match;
+
     public void FindLocalPlayer()
     {
+        DisconnectFromPeers();
+        FindPlayerCalledTime = (int)DateTime.UtcNow.TimeOfDay.TotalMilliseconds;
+        Match = GameCenterMatch.Find();
+        Match.DataReceived += HandleReceivedBytesAsync;
+        Match.PlayerConnected += () =>
+        {
+            IsConnectedToPeer = true;
+            OpponentData = new OpponentHolder(string.Empty, 0, 0, 0);
+            ResetNetworkBoolsForANewGame();
+            SendMyProfileData();
+            AskTimeSync();
+            Singleton<MainMenuHandler>.Instance.GoToState(MainMenuHandler.MenuStages.RaceSelect);
+        };
+        Match.PlayerDisconnected += () => Loom.QueueOnMainThread(() =>
+        {
+            if (IsConnectedToPeer)
+            {
+                ResetAllNetworkToMainPage();
+            }
+        });
     }
 
     public static void DisconnectFromPeers()
     {
-     
+        if (Match != null)
+        {
+            Match.Disconnect();
+        }
+        Match = null;
+        IsConnectedToPeer = false;
     }
 
     public void SendMessegeToPeer(byte[] byteArray, bool reliable = true)
     {
-
+        if (Match != null)
+        {
+            Match.SendData(byteArray, reliable);
+        }
     }
     
     public void ResetNetworkBoolsForANewGame()
@@ -533,6 +563,11 @@ public class NetworkManager : Singleton<NetworkManager>
         }
         SendMessegeToPeer(data);
     }
+    private void OnApplicationQuit()
+    {
+        SendRemoteLeftTheGame();
+    }
+
 	public void SendRemoteLeftTheGame()
 	{
         if (!IsConnectedToPeer)

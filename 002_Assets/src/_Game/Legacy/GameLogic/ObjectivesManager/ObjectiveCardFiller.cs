@@ -99,7 +99,7 @@ public class ObjectiveCardFiller : MonoBehaviour {
 						}
 						else
 						{
-							Singleton<StoreHandler>.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack,null,UserManager.EnergyCount - Price);
+							Singleton<StoreHandler>.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack,null,Price - UserManager.EnergyCount);
 						}
 					}
 				}

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // The race selection panel: one RaceCard a race in a scroll view (its child), then a "coming soon" card.
-// Choosing a bought race opens the egg selection of that race; choosing another race offers to buy it.
+// Choosing a bought race opens the egg selection of that race (the race cards stay, for the chosen race's cool-down
+// tab); choosing another race offers to buy it. Each card is named after its race, as the player knows it.
 public class CharacterSelectionPanel : MonoBehaviour
 {
 	public RaceCard RaceCardTemplate;
@@ -32,9 +33,11 @@ public class CharacterSelectionPanel : MonoBehaviour
 
 		for (int i = 0; i < races.Length; i++)
 		{
+			RaceCards[i].name = races[i].RaceType.ToString();
 			RaceCards[i].EggRace = races[i];
 			RaceCards[i].Init();
 		}
+		RaceCards[races.Length].name = "Coming Soon";
 		RaceCards[races.Length].SetForComingSoon();
 	}
 
@@ -51,7 +54,6 @@ public class CharacterSelectionPanel : MonoBehaviour
 			menu.EggSelectionPanel.SetActive(true);
 			EggCreationHelper.InitWithRace(race, selectedEggCard);
 			menu.GoToState(MainMenuHandler.MenuStages.EggSelect);
-			menu.CharacterSelectionPanel.SetActive(false);
 		}
 		else if (!race.isUnlocked)
 		{

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // Card of one egg: its picture and stats, and (unless told not to) the level it needs or its gold price.
-// The card's visual root is child 0 and its Button sits under it; the card's GameObject carries a UIPanel.
+// The card's visual root is child 0 and its Button sits under it, named after the egg ("Chicken No 1");
+// the card's GameObject carries a UIPanel.
 public class EggCardHandler : MonoBehaviour
 {
 	public UIButton Button;
@@ -22,6 +23,7 @@ public class EggCardHandler : MonoBehaviour
 	public void InitWithEgg(EggGuyData egg, bool showStatus = true)
 	{
 		EggGuyInside = egg;
+		Button.name = egg.ToString();
 		EggPicture.mainTexture = egg.EggTexture;
 		JumpLabel.text = egg.Jump.ToString();
 		DamageLabel.text = egg.Damage.ToString();
