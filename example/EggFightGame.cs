@@ -1,10 +1,11 @@
 // Egg Fight's fight scene "GameScene01" (see EggFightScenes.cs), built as its scene file would hold it, and the
-// prefabs the fight needs: the egg base, the user and AI parts, the race models, coins, effects, the super powers'
-// Resources prefabs, the arena, the HUD, the pause question and the end screen.
+// prefabs the fight needs: the egg base, the user and AI parts, coins, effects, the super powers' Resources
+// prefabs, the arena, the HUD, the pause question and the end screen. The races' models and the maps come with
+// the loading scene's managers (EggFightLoading.cs); the Yes/No popup, top bar and store are the menu's.
 //
 // Layout: the camera looks at the arena from +z (turned half round, orthographic), so the player's egg (spawn
-// point 1, x = +6) is on the screen's left and the opponent's (x = -6) on its right; effects placed at a higher z
-// are in front of the eggs. The ground's top is at y = -7, the borders at x = ±21.
+// point 1, x = +6) is on the screen's left and the opponent's (x = -6) on its right, and the game's effects,
+// placed at a higher z, are in front of the eggs. The floor's top is at y = -7, the borders at x = ±21.
 using System.Linq;
 using UnityEngine;
 
@@ -59,9 +60,8 @@ public static class EggFightGame
 	static ProfileBarController Bar(string name, Transform parent, bool rightToLeft, bool super = false)
 	{
 		var g = Go(name, parent);
-		// The bar before its renderer: the stand-in destroys components in order, and the bar's OnDisable uses it.
-		var bar = g.AddComponent<ProfileBarController>();
 		g.AddComponent<MeshRenderer>().sharedMaterial = Mat(name);
+		var bar = g.AddComponent<ProfileBarController>();
 		bar.fillingDirection = rightToLeft ? ProfileBarController.BarFillingDirection.rightToLeft : ProfileBarController.BarFillingDirection.leftToRight;
 		bar.isUserProfileBar = !rightToLeft;
 		bar.isOpponentProfileBar = rightToLeft;
@@ -236,14 +236,10 @@ public static class EggFightGame
 	}
 
 	// ---------------- the arena ----------------
-	/// <summary>The floor (its top at y = -7, where the game's code puts the ground: a snake dives to -10.5 below
-	/// it and comes back up at -6), the borders, and the place where MapManager puts the map (its looks).</summary>
+	/// <summary>The borders, and the place where MapManager puts the map (its looks and its ground, whose top is at
+	/// y = -7, where the game's code puts it: a snake dives to -10.5 below it and comes back up at -6).</summary>
 	static void Arena()
 	{
-		var ground = Go("Ground", null, 0, -8);
-		ground.tag = "Ground";
-		ground.AddComponent<BoxCollider>().size = new Vector3(60, 2, 10);
-		ground.AddComponent<GroundColliderController>().effectGroundHitByEggSmoke = Particles("GroundSmoke", ground.transform);
 		foreach (var (name, x) in new[] { ("BorderLeft", 21f), ("BorderRight", -21f) })
 		{
 			var border = Go(name, null, x, 0);

@@ -260,7 +260,7 @@ public static class EggFightKit
 				effects.EnviromentEffect = Add<ParticleSystem>(root, "Weather");
 				effects.FrontRow = Child(root, "FrontRow", 0, -2);
 				for (int i = 0; i < 3; i++) Child(effects.FrontRow, "Crowd" + i, -6 + 6 * i, 0);
-				var ground = Child(root, "Ground", 0, -1);
+				var ground = Child(root, "Ground", 0, -7.5f);
 				ground.tag = "Ground";
 				ground.AddComponent<BoxCollider>().size = new Vector3(40, 1, 10);
 				ground.AddComponent<GroundColliderController>().effectGroundHitByEggSmoke = Add<ParticleSystem>(ground, "Smoke");

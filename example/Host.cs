@@ -51,9 +51,10 @@ public static class Host
 				break;
 			case "key": Input.PressKey(Enum.Parse<KeyCode>(rest)); Player.Frame(); break;
 			case "collide":
-				string[] c = rest.Split(' ');
+			case "separate":
+				string[] c = System.Text.RegularExpressions.Regex.Matches(rest, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
 				Vector3 at = c.Length > 3 ? new Vector3(Float(c[2]), Float(c[3]), 0) : Vector3.zero;
-				if (!Player.Collide(GameObject.Find(c[0]), GameObject.Find(c[1]), at)) Console.WriteLine("nothing to collide called " + c[0] + " or " + c[1]);
+				if (!Player.Collide(GameObject.Find(c[0]), GameObject.Find(c[1]), at, words[0] == "separate")) Console.WriteLine("nothing called " + c[0] + " or " + c[1]);
 				Player.Frame();
 				break;
 			case "show": Console.Write(Show()); break;

@@ -151,6 +151,7 @@ public class EggEconomyTests : IDisposable
 	{
 		Menu(online: true);
 		Assert.True(AdManager.internetAvailable);
+		if (!EggPlay.Shown("Question")) Assert.Fail("DIAG t=" + Time.time + " json=" + typeof(AdManager).GetField("RewardJson", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdManager.Instance) + " scene=" + Application.loadedLevelName + " share=" + AdManager.SocialShareRate + " keys=" + CryptoPlayerPrefs.HasKey("r1735689600"));
 		Assert.Equal(("A gift from Egg Fight: 500 gold!", "500", "Ok"), (Text("Question"), Text("QuestionPrice"), Text("YesLabel")));
 		Click("YesButton");
 		Assert.Equal(500, UserManager.GoldCount);

@@ -363,6 +363,20 @@ public class EggFightTests
 	}
 
 	[Fact]
+	public void AirTimeRunsFromLeavingTheGroundToLandingAndCountsForItsMission()
+	{
+		F.Start(() => CryptoPlayerPrefs.SetInt("objType1", (int)ObjManager.ObjTypes.AirTime));
+		var ground = GameObject.Find("Ground");
+		Player.Collide(User.gameObject, ground, User.transform.position, true);
+		Player.Wait(12);
+		F.Contact(User, "Ground");
+		Assert.Equal(12 * Time.timeScale, User.MaxAirTime, 1);
+		F.Jump();
+		F.KO(User, Opponent);
+		Assert.Equal(1, CryptoPlayerPrefs.GetInt("AirTime"));
+	}
+
+	[Fact]
 	public void TheCoinDoublerDoublesTheTallyAndNextFightCoolsAHotEggOrOpensTheEnergyStore()
 	{
 		F.Start(() => { Level(5); CryptoPlayerPrefsX.SetBool("HasCoinDubler", true); });

@@ -7,12 +7,14 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1, pitch = 1;
 		public bool loop, mute, playOnAwake = true;
-		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = clip != null;
+		float endsAt = -1;
+		/// <summary>Playing until the clip's length has passed (in real time), or for good when looping.</summary>
+		public bool isPlaying => endsAt >= 0 && (loop || Time.realtimeSinceStartup < endsAt);
+		public void Play() => endsAt = clip != null ? Time.realtimeSinceStartup + clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f) : -1;
 		public void Play(ulong delay) => Play();
 		public void PlayDelayed(float delay) => Play();
-		public void Stop() => isPlaying = false;
-		public void Pause() => isPlaying = false;
+		public void Stop() => endsAt = -1;
+		public void Pause() => endsAt = -1;
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volume) { }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }

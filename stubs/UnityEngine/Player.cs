@@ -282,14 +282,15 @@ namespace UnityEngine
 			Broadcast("OnLevelWasLoaded", Application.loadedLevel);
 		}
 
-		/// <summary>The host reports a contact: OnCollisionEnter to the scripts of both objects (false if one is missing).</summary>
-		public static bool Collide(GameObject a, GameObject b, Vector3 point)
+		/// <summary>The host reports a contact: OnCollisionEnter (or, when it ends, OnCollisionExit) to the scripts of
+		/// both objects (false if one is missing).</summary>
+		public static bool Collide(GameObject a, GameObject b, Vector3 point, bool ends = false)
 		{
 			if (a == null || b == null) return false;
 			foreach (var (self, other) in new[] { (a, b), (b, a) })
 			{
 				var hit = new Collision { gameObject = other, contacts = new[] { new ContactPoint { point = point, thisCollider = self.GetComponent<Collider>(), otherCollider = other.GetComponent<Collider>() } } };
-				foreach (var mb in self.components.OfType<MonoBehaviour>().ToList()) if (Live(mb)) Send(mb, "OnCollisionEnter", hit);
+				foreach (var mb in self.components.OfType<MonoBehaviour>().ToList()) if (Live(mb)) Send(mb, ends ? "OnCollisionExit" : "OnCollisionEnter", hit);
 			}
 			return true;
 		}
