@@ -191,6 +191,7 @@ public static class EggFightKit
 
 	// ---------------- store ----------------
 
+	// PriceUnity is the price plus a cent, as the game reads it ("$ " + (PriceUnity - .01), and in cents for analytics).
 	static StoreManager.StoreItemObject Item(StoreManager.StoreItemObject.StoreItemType type, int amount, float price, string id, string sprite,
 		StoreManager.StoreItemObject.SponsorType sponsor = StoreManager.StoreItemObject.SponsorType.None) => new StoreManager.StoreItemObject
 	{
@@ -210,27 +211,27 @@ public static class EggFightKit
 			Item(gold, 100, 0, "", "GoldVideo", sponsor.video),
 			Item(gold, 250, 0, "", "GoldFacebook", sponsor.facebook),
 			Item(gold, 250, 0, "", "GoldTwitter", sponsor.twitter),
-			Item(gold, 1000, 0.99f, "com.eggfight.gold1000", "GoldPack1"),
-			Item(gold, 5000, 2.99f, "com.eggfight.gold5000", "GoldPack2"),
-			Item(gold, 12000, 4.99f, "com.eggfight.gold12000", "GoldPack3"),
+			Item(gold, 1000, 1, "com.eggfight.gold1000", "GoldPack1"),
+			Item(gold, 5000, 3, "com.eggfight.gold5000", "GoldPack2"),
+			Item(gold, 12000, 5, "com.eggfight.gold12000", "GoldPack3"),
 		};
 		store.StoreEnergyItems = new List<StoreManager.StoreItemObject>
 		{
 			Item(energy, 1, 0, "", "EnergyVideo", sponsor.video),
 			Item(energy, 2, 0, "", "EnergyInvite", sponsor.friend),
-			Item(energy, 10, 0.99f, "com.eggfight.energy10", "EnergyPack1"),
-			Item(energy, 30, 2.49f, "com.eggfight.energy30", "EnergyPack2"),
+			Item(energy, 10, 1, "com.eggfight.energy10", "EnergyPack1"),
+			Item(energy, 30, 2.5f, "com.eggfight.energy30", "EnergyPack2"),
 		};
 		store.Products = new List<StoreManager.StoreItemObject>
 		{
-			Item(StoreManager.StoreItemObject.StoreItemType.ObjectiveSkip, 1, 0.99f, "com.eggfight.skip", ""),
-			Item(StoreManager.StoreItemObject.StoreItemType.OwlUnlock, 1, 1.99f, "com.eggfight.owl", "OwlUnlock"),
-			Item(StoreManager.StoreItemObject.StoreItemType.SnakeUnlock, 1, 1.99f, "com.eggfight.snake", "SnakeUnlock"),
-			Item(StoreManager.StoreItemObject.StoreItemType.CoinDubler, 1, 2.99f, "com.eggfight.coindoubler", "CoinDoubler"),
+			Item(StoreManager.StoreItemObject.StoreItemType.ObjectiveSkip, 1, 1, "com.eggfight.skip", ""),
+			Item(StoreManager.StoreItemObject.StoreItemType.OwlUnlock, 1, 2, "com.eggfight.owl", "OwlUnlock"),
+			Item(StoreManager.StoreItemObject.StoreItemType.SnakeUnlock, 1, 2, "com.eggfight.snake", "SnakeUnlock"),
+			Item(StoreManager.StoreItemObject.StoreItemType.CoinDubler, 1, 3, "com.eggfight.coindoubler", "CoinDoubler"),
 		};
 		foreach (RaceTypes race in System.Enum.GetValues(typeof(RaceTypes)))
 			if (race != RaceTypes.Chicken)
-				store.Products.Add(Item(StoreManager.StoreItemObject.StoreItemType.RacePack, 1, 3.99f, "com.eggfight.pack." + race.ToString().ToLowerInvariant(), "RacePack"));
+				store.Products.Add(Item(StoreManager.StoreItemObject.StoreItemType.RacePack, 1, 4, "com.eggfight.pack." + race.ToString().ToLowerInvariant(), "RacePack"));
 		// Unibill's inventory is the store configuration's product list (the host sets it: Player.Reset clears it).
 		Unibiller.InventoryIds.Clear();
 		Unibiller.InventoryIds.AddRange(store.StoreGoldItems.Concat(store.StoreEnergyItems).Concat(store.Products).Select(i => i.AppleId).Where(id => id != ""));

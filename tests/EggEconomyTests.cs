@@ -29,12 +29,12 @@ public class EggEconomyTests : IDisposable
 			CryptoPlayerPrefsX.SetBool("TutorialDone", true);
 			prefs?.Invoke();
 		}, 0.75f);
-		// Parse answers on a worker thread: let the server time and the config arrive, as they do before the menu.
+		// Parse answers on worker threads: the config and the server time arrive (game time stands) before the menu.
 		var epoch = typeof(StoreManager).GetField("ServerEpoch", BindingFlags.NonPublic | BindingFlags.Instance);
-		for (int i = 0; i < 2000 && online && (!AdManager.internetAvailable || (long)epoch.GetValue(StoreManager.Instance) == 0); i++)
+		for (int i = 0; i < 5000 && online && (!AdManager.internetAvailable || (long)epoch.GetValue(StoreManager.Instance) == 0); i++)
 		{
 			System.Threading.Thread.Sleep(1);
-			Player.Frame();
+			if (AdManager.internetAvailable && i % 10 == 0) Player.Frame();
 		}
 		Player.Wait(3.75f);
 		Assert.Equal(EggFightScenes.Menu, Application.loadedLevelName);
@@ -96,7 +96,7 @@ public class EggEconomyTests : IDisposable
 		Menu(online: true);
 		Click("YesButton"); // the config's gift
 		Click("CoinButton");
-		Assert.All(Texts("Price").Where(p => p != "Free"), p => Assert.StartsWith("$ ", p));
+		Assert.Equal(new[] { "$ 0.99", "$ 2.99", "$ 4.99" }, Texts("Price").Where(p => p != "Free"));
 		ClickCard(i => i.AppleId == "com.eggfight.gold1000");
 		Assert.Equal(new[] { "com.eggfight.gold1000" }, Unibiller.PurchaseRequests);
 		Assert.False(EggPlay.Shown("PleaseWait") || EggPlay.Shown("StorePanel"));
@@ -151,7 +151,6 @@ public class EggEconomyTests : IDisposable
 	{
 		Menu(online: true);
 		Assert.True(AdManager.internetAvailable);
-		if (!EggPlay.Shown("Question")) Assert.Fail("DIAG t=" + Time.time + " json=" + typeof(AdManager).GetField("RewardJson", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdManager.Instance) + " scene=" + Application.loadedLevelName + " share=" + AdManager.SocialShareRate + " keys=" + CryptoPlayerPrefs.HasKey("r1735689600"));
 		Assert.Equal(("A gift from Egg Fight: 500 gold!", "500", "Ok"), (Text("Question"), Text("QuestionPrice"), Text("YesLabel")));
 		Click("YesButton");
 		Assert.Equal(500, UserManager.GoldCount);
