@@ -14,10 +14,13 @@ public static class NGUIHost
 	/// </summary>
 	public static bool Click(string name)
 	{
+		// "NAME#N": the N-th of several objects with that name, in scene order.
+		int n = 1, hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
 		GameObject go = Player.AllObjects
 			.Where(g => g.name == name && g.activeInHierarchy && Clickable(g))
 			.OrderBy(g => Receives(g) ? 0 : 1)
-			.FirstOrDefault();
+			.Skip(n - 1).FirstOrDefault();
 		if (go == null) return false;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
