@@ -20,12 +20,6 @@ public class EggEconomyTests : IDisposable
 		Environment.SetEnvironmentVariable(Parse.ParseConfig.PathVariable, online ? Config : null);
 		EggPlay.Start(() =>
 		{
-			// The game's static events and settings as a new process has them.
-			foreach (var f in typeof(ObjManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
-				.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly)) f.SetValue(null, null);
-			StoreManager.FirstLunch = false;
-			AdManager.SocialShareRate = 3;
 			CryptoPlayerPrefsX.SetBool("TutorialDone", true);
 			prefs?.Invoke();
 		}, 0.75f);

@@ -448,7 +448,6 @@ public class EggFightTests
 	public void TheTutorialFightShowsItsStepsKeepsEggsAbove5AndItsEndLeadsToARealFight()
 	{
 		EggPlay.Start(null, 6);
-		F.DropDestroyedListeners();
 		EggPlay.Click("TapToContinue", 4);
 		Assert.Equal(Localization.Get("TutorialJump"), EggPlay.Text("TutorialStep"));
 		F.Contact(Opponent, "Ground");

@@ -36,6 +36,12 @@ static class EggPlay
 	public static void Start(System.Action prefs = null, float seconds = 0)
 	{
 		Host.Boot();
+		// The game's statics as a new process has them: no listeners (the last test's scripts are gone), defaults.
+		foreach (var f in typeof(ObjManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+			.SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+			.Where(f => typeof(System.Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly)) f.SetValue(null, null);
+		StoreManager.FirstLunch = false;
+		AdManager.SocialShareRate = 3;
 		TutorialManager.TutorialInAction = TutorialManager.FromInGameTutorial = false;
 		MainMenuHandler.FirstTimeMenu = true;
 		typeof(MainMenuHandler).GetProperty("EndlessIsFree").SetValue(null, false);
@@ -79,7 +85,6 @@ static class Fight
 	public static void Start(System.Action prefs = null, MatchManager.GameType mode = MatchManager.GameType.Single)
 	{
 		EggPlay.Menu(prefs);
-		DropDestroyedListeners();
 		MatchManager.CurrentGameMode = mode;
 		Application.LoadLevel(EggFightScenes.Game);
 		Control();
@@ -90,16 +95,6 @@ static class Fight
 	{
 		Player.Wait(3.5f);
 		Opponent.SuperComboFillPercent = 0;
-	}
-
-	/// <summary>Unity starts each run afresh; here the game's static events still hold the scripts of the last test's
-	/// (destroyed) managers, which would count again: they are dropped.</summary>
-	public static void DropDestroyedListeners()
-	{
-		foreach (var type in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-			foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-				if (f.GetValue(null) is System.Delegate d && !f.IsLiteral && !f.IsInitOnly)
-					f.SetValue(null, d.GetInvocationList().Where(x => !(x.Target is Object o) || o).Aggregate((System.Delegate)null, System.Delegate.Combine));
 	}
 
 	public static void Tap(float x, float y) { Input.Tap(x, y); Player.Wait(2 * Player.FrameStep); }
