@@ -30,10 +30,8 @@ public static class EggFightGame
 	}
 	static T Add<T>(string name, Transform parent = null, float x = 0, float y = 0, float z = 0) where T : Component => Go(name, parent, x, y, z).AddComponent<T>();
 	static GameObject Off(GameObject g) { g.SetActive(false); return g; }
-	static AudioClip Clip(string name) => new AudioClip { name = name };
-	static AudioClip[] Clips(string name, int n) => Enumerable.Range(1, n).Select(i => Clip(name + i)).ToArray();
-	static Texture2D Tex(string name) => new Texture2D(64, 64) { name = name };
-	static Sprite Picture(string name) => new Sprite { name = name, rect = new Rect(0, 0, 512, 128), texture = Tex(name) };
+	static AudioClip[] Clips(string name, int n) => Enumerable.Range(1, n).Select(i => EggFightKit.Clip(name + i)).ToArray();
+	static Sprite Picture(string name) => new Sprite { name = name, rect = new Rect(0, 0, 512, 128), texture = EggFightKit.Blank(name) };
 	static ParticleSystem Particles(string name, Transform parent = null) { var p = Add<ParticleSystem>(name, parent); p.playOnAwake = false; return p; }
 	static Transform Effect(string name) => Player.Prefab(() => Particles(name).transform);
 	static ParticleSystem EffectPs(string name) => Player.Prefab(() => Particles(name));
@@ -103,8 +101,8 @@ public static class EggFightGame
 		ec.HeadBlockEffectPref = Effect("HeadBlockEffect");
 		ec.EndlessModeCrackPref = Effect("CrackEffect");
 		ec.CollectableCoinPref = Coin();
-		ec.CrackDownEggFx = Clip("CrackDown");
-		ec.HeadBlockSoundFX = Clip("HeadBlock");
+		ec.CrackDownEggFx = EggFightKit.Clip("CrackDown");
+		ec.HeadBlockSoundFX = EggFightKit.Clip("HeadBlock");
 		ec.DamageSoundFXList = Clips("Damage", 3);
 		ec.JumpAttackSoundFXList = Clips("JumpAttack", 3);
 
@@ -125,11 +123,11 @@ public static class EggFightGame
 		sp.OwlMaterial = Mat("OwlEgg");
 		sp.CharmelionMaterial = Mat("CamouflageEgg");
 		sp.SnakePowerSounds = Clips("SnakeStrike", 3);
-		sp.DuckSoundFloak = Clip("DuckFlock");
-		sp.CharmelionSoundAppear = Clip("CamouflageAppear");
-		sp.CharmelionSoundBlend = Clip("CamouflageBlend");
-		sp.ChickenSoundFXDrill = Clip("ChickenDrill");
-		sp.ChickenSoundFXHalo = Clip("ChickenHalo");
+		sp.DuckSoundFloak = EggFightKit.Clip("DuckFlock");
+		sp.CharmelionSoundAppear = EggFightKit.Clip("CamouflageAppear");
+		sp.CharmelionSoundBlend = EggFightKit.Clip("CamouflageBlend");
+		sp.ChickenSoundFXDrill = EggFightKit.Clip("ChickenDrill");
+		sp.ChickenSoundFXHalo = EggFightKit.Clip("ChickenHalo");
 		sp.OwlHandlerResourceName = OwlHandler;
 		sp.ParrotShipResourceName = ParrotShip;
 		sp.PenguenKamikazeResourceName = PenguinKamikaze;
@@ -164,7 +162,7 @@ public static class EggFightGame
 		d.TargetEffect = EffectPs("DuckTargetMark");
 		d.ExplodeEffect = EffectPs("DuckExplosion");
 		d.FlySound = Clips("DuckFly", 2);
-		d.ExplodeSound = Clip("DuckExplode");
+		d.ExplodeSound = EggFightKit.Clip("DuckExplode");
 		return d;
 	});
 
@@ -210,12 +208,12 @@ public static class EggFightGame
 				bomb.Damage = 4;
 				bomb.DizzyDuration = 2;
 				bomb.ExplodeEffect = EffectPs("BombExplosion");
-				bomb.ExplodeSound = Clip("BombExplode");
+				bomb.ExplodeSound = EggFightKit.Clip("BombExplode");
 				return bomb;
 			});
 			ship.ShootEffectPref = Effect("CannonSmoke");
 			ship.ShootSoundFX = ship.gameObject.AddComponent<AudioSource>();
-			ship.ShootSoundFX.clip = Clip("CannonShot");
+			ship.ShootSoundFX.clip = EggFightKit.Clip("CannonShot");
 			return ship.gameObject;
 		});
 		Player.RegisterPrefab(PenguinKamikaze, () =>
@@ -227,7 +225,7 @@ public static class EggFightGame
 			penguin.gameObject.AddComponent<AudioSource>();
 			penguin.gameObject.AddComponent<SphereCollider>();
 			Mesh("Body", penguin.transform, "Penguin");
-			penguin.EnemyTexture = Tex("PenguinEnemy");
+			penguin.EnemyTexture = EggFightKit.Blank("PenguinEnemy");
 			penguin.Damage = 2;
 			penguin.ExplodeEffect = EffectPs("PenguinExplosion");
 			penguin.JumpSpeedMin = 200; penguin.JumpSpeedMax = 400;
@@ -353,13 +351,13 @@ public static class EggFightGame
 		text.StaticFightQuad.gameObject.SetActive(false);
 		text.Round1Texture = Picture("Round1"); text.Round2Texture = Picture("Round2"); text.FinalRoundTexture = Picture("FinalRound");
 		text.TimeOutTexture = Picture("TimeOut"); text.KoTexture = Picture("KO");
-		text.SoundFight = Clip("Fight"); text.SoundRound1 = Clip("Round1"); text.SoundRound2 = Clip("Round2"); text.SoundRoundFinal = Clip("FinalRound");
-		text.SoundRound1TR = Clip("Round1TR"); text.SoundRound2TR = Clip("Round2TR");
-		text.SoundKO = Clip("KO"); text.SoundKOTR = Clip("KOTR"); text.SoundTimeout = Clip("TimeOut");
-		text.SoundPerfect = Clip("Perfect"); text.SoundPerfectTR = Clip("PerfectTR");
-		text.FirstCrackEN = Clip("FirstCrack"); text.FirstCrackTR = Clip("FirstCrackTR");
+		text.SoundFight = EggFightKit.Clip("Fight"); text.SoundRound1 = EggFightKit.Clip("Round1"); text.SoundRound2 = EggFightKit.Clip("Round2"); text.SoundRoundFinal = EggFightKit.Clip("FinalRound");
+		text.SoundRound1TR = EggFightKit.Clip("Round1TR"); text.SoundRound2TR = EggFightKit.Clip("Round2TR");
+		text.SoundKO = EggFightKit.Clip("KO"); text.SoundKOTR = EggFightKit.Clip("KOTR"); text.SoundTimeout = EggFightKit.Clip("TimeOut");
+		text.SoundPerfect = EggFightKit.Clip("Perfect"); text.SoundPerfectTR = EggFightKit.Clip("PerfectTR");
+		text.FirstCrackEN = EggFightKit.Clip("FirstCrack"); text.FirstCrackTR = EggFightKit.Clip("FirstCrackTR");
 		text.HeadBlock = Clips("HeadBlockVoice", 2); text.HeadBlockTR = Clips("HeadBlockVoiceTR", 2);
-		FightTextController.TextVoicePair Pair(string t, string voice = null) => new FightTextController.TextVoicePair { Text = t, Sound = voice == null ? null : Clip(voice) };
+		FightTextController.TextVoicePair Pair(string t, string voice = null) => new FightTextController.TextVoicePair { Text = t, Sound = voice == null ? null : EggFightKit.Clip(voice) };
 		// One per race, in RaceTypes order.
 		string[] powers = { "Chicken Drill!", "Duck Storm!", "Camouflage!", "Pirate Ship!", "Kamikaze Penguins!", "Owl Night!", "Snake Strike!" };
 		string[] powersTR = { "Tavuk Matkabı!", "Ördek Fırtınası!", "Kamuflaj!", "Korsan Gemisi!", "Kamikaze Penguenler!", "Baykuş Gecesi!", "Yılan Saldırısı!" };

@@ -110,10 +110,5 @@ namespace UnityEngine
 			Matrix4x4 m = Matrix4x4.TRS(pivot, Quaternion.Euler(0, 0, angle), Vector3.one) * Matrix4x4.TRS(-pivot, Quaternion.identity, Vector3.one);
 			GUI.matrix = m * GUI.matrix;
 		}
-		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivot)
-		{
-			Matrix4x4 m = Matrix4x4.TRS(pivot, Quaternion.identity, new Vector3(scale.x, scale.y, 1)) * Matrix4x4.TRS(-pivot, Quaternion.identity, Vector3.one);
-			GUI.matrix = m * GUI.matrix;
-		}
 	}
 }

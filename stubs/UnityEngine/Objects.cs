@@ -78,7 +78,6 @@ namespace UnityEngine
 			selfActive = value;
 			if (was != activeInHierarchy) Player.ActiveChanged(this, !was);
 		}
-		public void SetActiveRecursively(bool value) { foreach (Transform t in transform.SelfAndDescendants()) t.gameObject.SetActive(value); }
 
 		internal void Attach(Component c) { c.gameObject = this; components.Add(c); }
 
@@ -103,12 +102,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
 			transform.SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.GetComponents(type)).ToArray();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = transform; t != null; t = t.parent) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
-			return null;
-		}
-		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
 
 		public bool CompareTag(string t) => tag == t;
 		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -117,10 +110,6 @@ namespace UnityEngine
 			foreach (var c in components.ToArray()) if (c is MonoBehaviour mb && !c.destroyed) Player.Send(mb, method, value);
 		}
 		public void SendMessage(string method, SendMessageOptions options) => SendMessage(method, null, options);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Transform t in transform.SelfAndDescendants().ToArray()) t.gameObject.SendMessage(method, value, options);
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -158,10 +147,8 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public bool CompareTag(string t) => go.tag == t;
 		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(method, value, options);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(method, value, options);
 
 		public Rigidbody rigidbody => go.rigidbody;
 		public Renderer renderer => go.renderer;

@@ -42,7 +42,6 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; if (!sceneOrder.Contains(name)) sceneOrder.Add(name); }
 		public static void RegisterPrefab(string path, Func<Object> build) => prefabs[path] = build;
-		public static bool HasScene(string name) => scenes.ContainsKey(name);
 
 		/// <summary>Builds objects that are assets (prefabs): not in the scene, no messages, made for Instantiate.</summary>
 		public static T Prefab<T>(Func<T> build)
@@ -325,7 +324,6 @@ namespace UnityEngine
 				if (r.wait is WaitForSeconds w) { if (Time.time < w.until) return true; r.wait = null; }
 				else if (r.wait is WWW www) { if (!www.isDone) return true; r.wait = null; }
 				else if (r.wait is Coroutine c) { if (routines.Any(x => x.handle == c)) return true; r.wait = null; }
-				else if (r.wait is AsyncWait aw) { if (!aw.done()) return true; r.wait = null; }
 				else if (r.wait != null) { r.wait = null; return true; }
 				var top = r.stack.Peek();
 				if (!routines.Contains(r)) return false;
@@ -334,15 +332,13 @@ namespace UnityEngine
 				if (y is IEnumerator nested) { r.stack.Push(nested); continue; }
 				if (y is WaitForSeconds ws) ws.until = Time.time + ws.seconds;
 				r.wait = y ?? Skip.Frame;
-				if (y is WaitForSeconds || y is WWW || y is Coroutine || y is AsyncWait) continue;
+				if (y is WaitForSeconds || y is WWW || y is Coroutine) continue;
 				return true;
 			}
 			routines.Remove(r);
 			return false;
 		}
 		class Skip { public static readonly Skip Frame = new Skip(); }
-		/// <summary>A yield that waits until its condition holds (used by stand-ins such as AsyncOperation).</summary>
-		public class AsyncWait : YieldInstruction { public Func<bool> done; }
 
 		static readonly List<(float at, Action act)> later = new List<(float, Action)>();
 		/// <summary>Runs an action after t seconds of game time.</summary>
