@@ -429,25 +429,7 @@ public static class EggFightGame
 			bar.LevelUpCard.UnlockHelper.transform.SetParent(bar.transform, false);
 			return bar.gameObject;
 		});
-		summoner.FightSearcherPref = FightSearcher();
+		summoner.FightSearcherPref = Player.Prefab(() => EggFightMenuParts.FightSearcher().gameObject);
 		EggFightMenuParts.Store(null);
 	}
-
-	/// <summary>The versus screen that Next Fight summons: it searches an opponent and loads the next fight.</summary>
-	static GameObject FightSearcher() => Player.Prefab(() =>
-	{
-		var g = Go("FightSearcher");
-		g.layer = UILayer;
-		var versus = Off(Go("Versus", g.transform)).AddComponent<VersusMainHandler>();
-		var v = versus.transform;
-		versus.UserPicture = Add<UITexture>("VersusUserPicture", v);
-		versus.UserName = Label("VersusUserName", v);
-		versus.UserLevel = Label("VersusUserLevel", v);
-		versus.UserEgg = Add<UITexture>("VersusUserEgg", v);
-		versus.OpponentPicture = Add<UITexture>("VersusOpponentPicture", v);
-		versus.OpponentName = Label("VersusOpponentName", v);
-		versus.OpponentLevel = Label("VersusOpponentLevel", v);
-		versus.OpponentEgg = Add<UITexture>("VersusOpponentEgg", v);
-		return g;
-	});
 }

@@ -29,7 +29,7 @@ public static partial class EggFightScenes
 		opponents.LocalOpponentNames = new[] { "Ayse Yilmaz", "Mehmet Kaya", "John Smith", "Elif Demir", "Can Ozturk", "Maria Garcia", "Emre Celik", "Anna Muller" };
 		opponents.OfflineOpponentIcons = Enumerable.Range(0, 8).Select(i => EggFightKit.Blank("OpponentIcon" + i)).ToArray();
 		var music = new GameObject("MusicManager");
-		music.AddComponent<AudioSource>();
+		music.AddComponent<AudioSource>().loop = true;
 		var musicManager = music.AddComponent<MusicManager>();
 		musicManager.IntroMusic = EggFightKit.Clip("IntroMusic");
 		musicManager.SceneFarmMusic = EggFightKit.Clip("SceneFarmMusic");
@@ -131,7 +131,14 @@ public static class EggFightKit
 				}
 				return g;
 			}),
-			FlyEffect = Player.Prefab(() => new GameObject(name + " Fly Effect").AddComponent<FlyEffectHelper>().gameObject),
+			// The trail while the egg flies: the chicken's is an object shown only then, the others' a particle system.
+			FlyEffect = Player.Prefab(() =>
+			{
+				var g = new GameObject(name + " Fly Effect");
+				if (type == RaceTypes.Chicken) { g.AddComponent<FlyEffectChicken>(); g.SetActive(false); }
+				else { g.AddComponent<FlyEffectParticle>(); g.AddComponent<ParticleSystem>().playOnAwake = false; }
+				return g;
+			}),
 			SoundList = Enumerable.Range(0, 4).Select(i => Clip(name + "Sound" + i)).ToArray(),
 			GuyList = eggs.Select((e, i) => new EggGuyData
 			{

@@ -16,18 +16,7 @@ public static partial class EggFightScenes
 		TopBarGuiHandler topBar = EggFightMenuParts.TopBar();
 		EggFightMenuParts.Store(eggCard);
 		EggFightMenuParts.YesNo(eggCard);
-		var searcher = new GameObject("FightSearcher").AddComponent<FightSearcherLink>();
-		var versus = K.Add<VersusMainHandler>(searcher.gameObject, "Versus");
-		versus.gameObject.SetActive(false);
-		versus.UserPicture = K.Add<UITexture>(versus.gameObject, "UserPicture", -300, 0);
-		versus.UserName = K.Label(versus.gameObject, "UserName", "", -300, -150);
-		versus.UserLevel = K.Label(versus.gameObject, "UserLevel", "", -300, -200);
-		versus.UserEgg = K.Add<UITexture>(versus.gameObject, "UserEgg", -300, 150);
-		versus.OpponentPicture = K.Add<UITexture>(versus.gameObject, "OpponentPicture", 300, 0);
-		versus.OpponentName = K.Label(versus.gameObject, "OpponentName", "", 300, -150);
-		versus.OpponentLevel = K.Label(versus.gameObject, "OpponentLevel", "", 300, -200);
-		versus.OpponentEgg = K.Add<UITexture>(versus.gameObject, "OpponentEgg", 300, 150);
-		searcher.VersusHandleL = versus;
+		EggFightMenuParts.FightSearcher();
 
 		var root = new GameObject("MainMenu");
 		var menu = root.AddComponent<MainMenuHandler>();
@@ -66,6 +55,7 @@ public static partial class EggFightScenes
 		menu.PlayEndlessDisabled = K.Child(menu.PlayButtons, "PlayEndlessDisabled", 0, -100);
 		K.Label(menu.PlayEndlessDisabled, "EndlessLockedLabel", "Endless: level 20");
 		menu.MultiPlayerDisabledPanel = K.Child(pole, "MultiPlayerDisabledPanel");
+		K.Label(menu.MultiPlayerDisabledPanel, "MultiPlayerDisabledLabel", "Multiplayer needs iOS 7 or later");
 		menu.MultiPlayerDisabledPanel.SetActive(false);
 
 		menu.BackButton = K.Button(root, "BackButton", -400, -80);
@@ -123,6 +113,25 @@ public static class EggFightMenuParts
 		var spring = view.AddComponent<SpringPanel>();
 		spring.enabled = false;
 		return spring;
+	}
+
+	/// <summary>The versus screen (off until a fight is asked for) under its FightSearcherLink, which makes it the one
+	/// that the game reaches (FightSearcherLink.VersusHandle).</summary>
+	public static FightSearcherLink FightSearcher()
+	{
+		var searcher = new GameObject("FightSearcher").AddComponent<FightSearcherLink>();
+		var versus = K.Add<VersusMainHandler>(searcher.gameObject, "Versus");
+		versus.gameObject.SetActive(false);
+		versus.UserPicture = K.Add<UITexture>(versus.gameObject, "UserPicture", -300, 0);
+		versus.UserName = K.Label(versus.gameObject, "UserName", "", -300, -150);
+		versus.UserLevel = K.Label(versus.gameObject, "UserLevel", "", -300, -200);
+		versus.UserEgg = K.Add<UITexture>(versus.gameObject, "UserEgg", -300, 150);
+		versus.OpponentPicture = K.Add<UITexture>(versus.gameObject, "OpponentPicture", 300, 0);
+		versus.OpponentName = K.Label(versus.gameObject, "OpponentName", "", 300, -150);
+		versus.OpponentLevel = K.Label(versus.gameObject, "OpponentLevel", "", 300, -200);
+		versus.OpponentEgg = K.Add<UITexture>(versus.gameObject, "OpponentEgg", 300, 150);
+		searcher.VersusHandleL = versus;
+		return searcher;
 	}
 
 	/// <summary>An egg card: the card (with its panel), its visual root as child 0, the button below it (NGUI's

@@ -18,6 +18,9 @@ public static class Host
 		string ios = Environment.GetEnvironmentVariable("EGGFIGHT_IOS_VERSION");
 		Application.platform = string.IsNullOrEmpty(ios) ? RuntimePlatform.LinuxPlayer : RuntimePlatform.IPhonePlayer;
 		SystemInfo.operatingSystem = string.IsNullOrEmpty(ios) ? Environment.OSVersion.ToString() : "iPhone OS " + ios + (ios.Contains('.') ? "" : ".0");
+		// EGGFIGHT_PREFS (a file): the prefs kept between runs, as on a phone; unset, each run is a first launch.
+		PlayerPrefs.file = Environment.GetEnvironmentVariable("EGGFIGHT_PREFS");
+		PlayerPrefs.Load();
 	}
 
 	public static void Main(string[] args)
@@ -33,6 +36,7 @@ public static class Host
 			Execute(line);
 		}
 		Player.SendToAll("OnApplicationQuit");
+		PlayerPrefs.Save();
 	}
 
 	/// <summary>Runs one command line (see README).</summary>
@@ -52,17 +56,27 @@ public static class Host
 			case "key": Input.PressKey(Enum.Parse<KeyCode>(rest)); Player.Frame(); break;
 			case "collide":
 			case "separate":
-				string[] c = System.Text.RegularExpressions.Regex.Matches(rest, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
+				string[] c = Words(rest);
 				Vector3 at = c.Length > 3 ? new Vector3(Float(c[2]), Float(c[3]), 0) : Vector3.zero;
 				if (!Player.Collide(GameObject.Find(c[0]), GameObject.Find(c[1]), at, words[0] == "separate")) Console.WriteLine("nothing called " + c[0] + " or " + c[1]);
 				Player.Frame();
 				break;
+			case "move":
+				string[] m = Words(rest);
+				GameObject moved = GameObject.Find(m[0]);
+				if (moved == null) { Console.WriteLine("nothing called " + m[0]); break; }
+				moved.transform.position = new Vector3(Float(m[1]), Float(m[2]), moved.transform.position.z);
+				Player.Frame();
+				break;
+			case "pause": Player.SendToAll("OnApplicationPause", bool.Parse(rest)); Player.Frame(); break;
 			case "show": Console.Write(Show()); break;
 			default: Console.WriteLine("unknown command: " + words[0]); break;
 		}
 	}
 
 	static float Float(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+	/// <summary>The words of a command, a quoted name ("Egg Player") as one.</summary>
+	static string[] Words(string s) => System.Text.RegularExpressions.Regex.Matches(s, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
 
 	/// <summary>Clicks the active NGUI object called NAME, else the IMGUI button whose caption is (or starts with)
 	/// the name, as drawn in the last frame.</summary>

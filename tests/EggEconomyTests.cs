@@ -130,6 +130,29 @@ public class EggEconomyTests : IDisposable
 	}
 
 	[Fact]
+	public void PrefsKeptInTheHostsFileMakeTheNextLaunchGoToTheMenuWithTheDailyBonus()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "eggfight-prefs-" + Guid.NewGuid() + ".json");
+		Environment.SetEnvironmentVariable("EGGFIGHT_PREFS", file);
+		try
+		{
+			EggPlay.Start(null, 2.1f); // the first launch: the tutorial, left at once
+			Click("TapToContinue", 4);
+			Click("PauseButton");
+			Click("YesButton");
+			Host.Execute("pause true"); // the phone leaves the app, which saves its prefs
+			EggPlay.Start(null, 3.5f);
+			Assert.Equal(EggFightScenes.Menu, Application.loadedLevelName);
+			Assert.Equal((1000, 1), (UserManager.GoldCount, CryptoPlayerPrefs.GetInt("BonusLenght")));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("EGGFIGHT_PREFS", null);
+			File.Delete(file);
+		}
+	}
+
+	[Fact]
 	public void DailyBonusStreakRunsFiveDaysThenRestartsAndAMissedDayRestartsIt()
 	{
 		var days = new[] { (2, 25, 0, 5, 3), (3, 25, 7500, 0, 4), (4, 25, 0, 10, 5), (5, 25, 1000, 0, 1), (3, 49, 1000, 0, 1), (2, 23, 0, 0, 2) };
@@ -182,7 +205,7 @@ public class EggEconomyTests : IDisposable
 		Fight();
 		Assert.InRange(Egg.CurrentHeat, 0.666f, 0.667f);
 		Click("NextFightButton", 1);
-		Until(() => EggPlay.Shown("NextFightButton") && Egg.CurrentHeat == 1, 300);
+		Until(() => EggPlay.Shown("NextFightButton") && EggPlay.Shown("EnergyNeededCount"), 300);
 		Assert.Equal("3", Text("EnergyNeededCount"));
 		Click("NextFightButton");
 		Assert.Equal(new[] { "5" }, Texts("PromotionAmount")); // the energy store: 3 missing, the 10 pack's half covers it
@@ -245,6 +268,8 @@ public class EggEconomyTests : IDisposable
 		Assert.True(UserManager.EnergyCount == 6 && ObjManager.CurrentLevel == 13 && UserManager.GoldCount == 0);
 		Assert.True(EggPlay.Shown("Mission1NextDaily") && !EggPlay.Shown("Mission1Frame"));
 		Assert.Matches(@"^\d\d:\d\d:\d\d$", Text("Mission1NextDaily"));
+		Player.Wait(2); // the level-up card: the mission that replaces it, the daily's placeholder as it reads
+		Assert.Equal(("Daily mission done! The next one comes in", Text("Mission1NextDaily")), (Text("LevelUpMission"), Text("LevelUpProgress")));
 
 		CryptoPlayerPrefs.SetLong("DailyGivenTime", DateTime.Now.AddDays(-2).Ticks);
 		Player.SendToAll("OnApplicationPause", false); // back from the background after two days

@@ -52,7 +52,9 @@ public class EggFightTests
 		Near(90, User.transform.eulerAngles.z);
 		Assert.Equal(EggController.EggState.OnAirAfterSecondJump, User.currentEggState);
 		Near(-2 * User.JumpStatMultiplier, User.rigidbody.velocity.x, 0.1f);
+		Assert.True(User.FlyEffect.gameObject.activeSelf); // the chicken's fly effect, while the kick flies
 		F.Contact(User, "Ground");
+		Assert.False(User.FlyEffect.gameObject.activeSelf);
 		Input.PressKey(KeyCode.Space);
 		Input.PressKey(KeyCode.LeftArrow);
 		Player.Wait(0.3f);
@@ -194,11 +196,14 @@ public class EggFightTests
 		F.Tap(Opponent.transform.position);
 		Near(Opponent.transform.position.x, User.transform.position.x);
 		Assert.True(User.rigidbody.velocity.y > 0);
+		var trail = User.FlyEffect.GetComponent<ParticleSystem>();
+		Assert.True(trail.isPlaying && trail.enableEmission);
 		Opponent.transform.position = User.transform.position + Vector3.up * 2;
 		health = Opponent.Health;
 		Player.Collide(User.gameObject, Opponent.gameObject, User.transform.position + Vector3.up);
 		Assert.True(health > Opponent.Health);
-		User.transform.position = new Vector3(0, -11.5f, 0); // pulled down (physics is not simulated)
+		Host.Execute("move \"Egg Player\" 0 -11.5"); // pulled down (physics is not simulated)
+		Assert.False(trail.enableEmission);
 		Player.Wait(5);
 		Assert.False(EggSuperPowerController.PowerActive);
 		Near(-6, User.transform.position.y);
@@ -392,7 +397,7 @@ public class EggFightTests
 		EggPlay.Click("NextFightButton", 0.5f);
 		Assert.Equal(2, UserManager.EnergyCount);
 		Assert.Equal(0, UserManager.Instance.ChoosenEggGuy.CurrentHeat);
-		Assert.True(EggPlay.Shown("VersusOpponentName"));
+		Assert.True(EggPlay.Shown("OpponentName"));
 		Player.Wait(4);
 		Assert.False(EggPlay.Shown("EndGamePanel"));
 		Assert.Equal(1, MatchManager.Instance.RoundCount);
@@ -408,8 +413,7 @@ public class EggFightTests
 		EggPlay.Click("NoButton", 0.1f);
 		Assert.False(EggPlay.Shown("Question"));
 		Near(1.2f, Time.timeScale);
-		Player.SendToAll("OnApplicationPause", true);
-		Player.Frame();
+		Host.Execute("pause true");
 		Assert.True(EggPlay.Shown("Question"));
 		EggPlay.Click("YesButton", 0.1f);
 		Assert.Equal(EggFightScenes.Menu, Application.loadedLevelName);
@@ -449,6 +453,8 @@ public class EggFightTests
 	{
 		EggPlay.Start(null, 6);
 		EggPlay.Click("TapToContinue", 4);
+		EggGuyData egg = UserManager.Instance.ChoosenEggGuy;
+		Assert.Equal(0, egg.CurrentHeat); // the tutorial's fight does not heat the egg, the real fight it leads to does
 		Assert.Equal(Localization.Get("TutorialJump"), EggPlay.Text("TutorialStep"));
 		F.Contact(Opponent, "Ground");
 		Player.Wait(2);
@@ -468,9 +474,10 @@ public class EggFightTests
 		Assert.Equal(Localization.Get("AfterTutorialExit"), EggPlay.Text("Question"));
 		Assert.True(CryptoPlayerPrefsX.GetBool("TutorialDone"));
 		EggPlay.Click("YesButton", 0.5f);
-		Assert.True(EggPlay.Shown("VersusOpponentName"));
+		Assert.True(EggPlay.Shown("OpponentName"));
 		Player.Wait(4);
 		Assert.Equal(EggFightScenes.Game, Application.loadedLevelName);
 		Assert.False(TutorialManager.TutorialInAction);
+		Assert.Equal(egg.HeatPerEnergy, egg.CurrentHeat);
 	}
 }

@@ -48,6 +48,8 @@ public class EggMenuTests
 		Click("LoginFacebook", 1);
 		Assert.Contains(FB.Requests, r => r.StartsWith("Login"));
 		Assert.True(Shown("PlayButton") && !Shown("LoginFacebook"));
+		Click("PlayButton", 1);
+		Click("BackButton", 1); // the race cards, then the play buttons (where Back shows while Facebook is not logged in)
 		Click("BackButton", 1);
 		Assert.True(Shown("LoginGuest") && !Shown("PlayButton"));
 		Click("LoginGuest", 1);
@@ -70,8 +72,10 @@ public class EggMenuTests
 		Assert.Equal("Level 3 needed", EggPlay.Text("EggLevelNeeded"));
 		Assert.Equal(100, EggPlay.Y("FightButton"));
 
+		AudioSource music = MusicManager.Instance.GetComponent<AudioSource>();
+		Assert.True(music.isPlaying);
 		Click("FightButton", 1.1f);
-		Assert.False(Shown("MainMenu"));
+		Assert.False(Shown("MainMenu") || music.isPlaying); // the versus screen stops the music
 		Player.Wait(1.2f); // the search is over: the opponent is chosen
 		var opponent = OpponentManager.Instance.CurrentOpponent;
 		Assert.Equal(opponent.FullName, EggPlay.Text("OpponentName"));

@@ -131,24 +131,47 @@ public class EggMultiplayerTests : IDisposable
 		Assert.False(GameManager.GameInProgress);
 	}
 
-	[Fact]
-	public void AfterTheMatchNextFightAsksMainMenuTakesBackAndAQuitResetsWithItsNotice()
+	/// <summary>The master (the peer) gives this side both rounds of the match: the end screen shows. The second round's
+	/// scene sends its ready again, with the master's clock at 8 s: the map of the match that follows.</summary>
+	void WinMatch()
 	{
-		Fight(gameMaster: false);
 		for (int round = 0; round < 2; round++)
 		{
 			Player.Wait(3.6f);
+			if (round == 1) Send(Msg(9, 8f));
 			Send(new byte[] { 16, 3 }); // the master: this side won the round by KO
 			Player.Wait(4.1f);
 		}
 		Assert.True(EggPlay.Shown("EndGamePanel"));
+	}
+
+	[Fact]
+	public void AfterTheMatchNextFightAsksMainMenuTakesBackAndAQuitResetsWithItsNotice()
+	{
+		Fight(gameMaster: false);
+		CryptoPlayerPrefs.SetInt("Level", 2); // Next Fight shows from level 2
+		WinMatch();
+		got.Clear();
+		Player.Wait(6); // the tally
+		Assert.Equal(8 % MapManager.Instance.MapList.Length, MapManager.Instance.NetworkPreset); // the master's last pick
+		EggPlay.Click("NextFightButton", 0.1f); // this side asks: its egg, then the peer's answer starts the fight
+		Assert.Equal(new byte[] { 17, 6 }, Codes());
+		Send(Msg(6, 1, 0));
+		Assert.Equal("Peer Player", EggPlay.Text("OpponentName"));
+		Player.Wait(2.1f); // the versus screen, then the next match's fight scene
+		Send(Msg(9, 9f));
+		Player.Wait(3.5f);
+		Assert.True(GameManager.GameInProgress && MatchManager.Instance.Player1WinCount == 0);
+		WinMatch();
 		got.Clear();
 		Send(Msg(17)); // the peer's Next Fight: this side is ready with its egg, the versus screen shows
 		Assert.Equal(new byte[] { 6 }, Codes());
 		Assert.True(EggPlay.Shown("Versus"));
-		Send(Msg(21)); // the peer's Main Menu
+		Send(Msg(21)); // the peer's Main Menu: a new game from the race cards, the peer's Fight counts down here
 		Assert.Equal(EggFightScenes.Menu, Application.loadedLevelName);
 		Assert.True(NetworkManager.IsConnectedToPeer);
+		Send(Msg(6, 1, 0));
+		Assert.Equal("Starting in 10 secs", EggPlay.Text("MultiTimerLabel"));
 		Send(Msg(20)); // the peer quits: its notice
 		Assert.False(NetworkManager.IsConnectedToPeer);
 		Assert.Equal(MainMenuHandler.MenuStages.Start, MainMenuHandler.Instance.CurrentStage);

@@ -1,8 +1,10 @@
 // Stand-in for UnityEngine's Resources, PlayerPrefs, SystemInfo and physics queries. Resources ask the host
 // for named prefabs; text assets are read from the game's Resources data files; a texture that the host
-// lacks is a blank placeholder named after its path. PlayerPrefs keep values in memory for the run.
+// lacks is a blank placeholder named after its path. PlayerPrefs keep values in memory for the run, and in the
+// host's prefs file (if it names one) between runs, as Unity keeps them on disk.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -65,7 +67,21 @@ namespace UnityEngine
 		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void DeleteKey(string key) => values.Remove(key);
 		public static void DeleteAll() => values.Clear();
-		public static void Save() { }
+		/// <summary>The file where the prefs are kept between runs (the host sets it); null: memory only.</summary>
+		public static string file;
+		/// <summary>Reads the prefs file, as the player does at start.</summary>
+		public static void Load()
+		{
+			if (file == null || !File.Exists(file)) return;
+			foreach (var kv in System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)))
+				values[kv.Key] = kv.Value[0] == 'i' ? int.Parse(kv.Value.Substring(1)) : kv.Value[0] == 'f' ? float.Parse(kv.Value.Substring(1), CultureInfo.InvariantCulture) : kv.Value.Substring(1);
+		}
+		/// <summary>Writes the prefs file: each value with its kind (i, f or s) before it.</summary>
+		public static void Save()
+		{
+			if (file != null) File.WriteAllText(file, System.Text.Json.JsonSerializer.Serialize(values.ToDictionary(kv => kv.Key,
+				kv => kv.Value is int i ? "i" + i : kv.Value is float f ? "f" + f.ToString("R", CultureInfo.InvariantCulture) : "s" + kv.Value)));
+		}
 	}
 
 	public enum SystemLanguage { English, Turkish, German, French, Spanish, Unknown }

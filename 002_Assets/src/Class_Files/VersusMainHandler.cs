@@ -20,6 +20,7 @@ public class VersusMainHandler : MonoBehaviour
 
 	void OnEnable()
 	{
+		Singleton<MusicManager>.Instance.StopMusicForVersus();
 		UserPicture.mainTexture = FacebookManager.ProfilePic;
 		UserName.text = FacebookManager.FullName;
 		UserLevel.text = "Lvl " + ObjManager.CurrentLevel;
@@ -74,6 +75,7 @@ public class VersusMainHandler : MonoBehaviour
 	IEnumerator LoadFight()
 	{
 		Singleton<MapManager>.Instance.PreloadNewMap();
+		Singleton<UserManager>.Instance.ChoosenEggGuy.CurrentHeat += Singleton<UserManager>.Instance.ChoosenEggGuy.HeatPerEnergy; // each fight the player plays heats the egg (the tutorial's has no versus screen)
 		yield return new WaitForSeconds(ShowTime);
 		Application.LoadLevel("GameScene01");
 	}

@@ -26,7 +26,7 @@ public class MissionCardFiller : MonoBehaviour
 
 	public void FillCard(ObjectiveHolder mission)
 	{
-		Description.text = mission.GetFormatedDescription();
+		Description.text = mission.Type == ObjManager.ObjTypes.DailyComplete ? Localization.Get(mission.Type.ToString()) : mission.GetFormatedDescription();
 		Reward.text = mission.Reward + "";
 		RewardIcon.spriteName = mission.RewardType == ObjectiveHolder.RewardTypes.Gold ? "01IconCoin" : "01IconEnergy";
 		if (mission.Type == ObjManager.ObjTypes.DailyComplete)

@@ -162,6 +162,7 @@ public class EndGameGuiHandler : MonoBehaviour
 			
 			MainMenuButton.enabled = false;
 			
+	        NetworkManager.Instance.ResetNetworkBoolsForANewGame();
 	        NetworkManager.Instance.SendGoToMainMenu();
 	        Application.LoadLevel("MainMenu01");
         }

@@ -84,7 +84,6 @@ public class MatchManager : MonoBehaviour
 		MaxCombo=0;
 		CollectedGold=0;
 		isGameEnd=false;
-		UserManager.Instance.ChoosenEggGuy.CurrentHeat += UserManager.Instance.ChoosenEggGuy.HeatPerEnergy; // each fight heats the egg
 		if(GameStarted!=null)
 			GameStarted();
 		

@@ -277,13 +277,13 @@ public class NetworkManager : Singleton<NetworkManager>
                 }
                 break;
             case 9://SendReadyForFight
-                if (ReadyForFightOpponent)
-                {
-                    return;
-                }
                 if (!IsMasterClient)
                 {
                     Singleton<MapManager>.Instance.NetworkPreset = (int)BitConverter.ToSingle(byteArray, 1) % Singleton<MapManager>.Instance.MapList.Length;
+                }
+                if (ReadyForFightOpponent)
+                {
+                    return;
                 }
                 ReadyForFightOpponent = true;
                 if (ReadyForFightMe && ReadyForFight != null)
@@ -325,6 +325,7 @@ public class NetworkManager : Singleton<NetworkManager>
                 print("Network: Received remote left the game");
                 break;
             case 21://SendGoToMainMenu
+                ResetNetworkBoolsForANewGame();
                 Time.timeScale = 1;
                 AdManager.ShowBanner(false, true);
                 Application.LoadLevel("MainMenu01");               
