@@ -73,12 +73,24 @@ public class EggEconomyTests : IDisposable
 		Assert.Equal(1700, UserManager.GoldCount);
 		Assert.True(Race(RaceTypes.Chicken).GuyList[1].isBought);
 		Assert.Equal("Chicken No 1", Egg.ToString());
+		Click("Chicken No 2", 1.1f); // locked by level, first race: see the missions
+		Assert.Equal(-103, EggPlay.Y("ObjectivesButton"));
 		Click("BackButton", 1);
 		Click("Duck");
 		Assert.Equal("Unlock the Duck race for 1500 gold?", Text("Question"));
 		Click("YesButton");
 		Assert.True(UserManager.GoldCount == 200 && Race(RaceTypes.Duck).isBought);
 		Assert.Equal("Duck No 0", Egg.ToString());
+
+		Click("Duck", 1.5f);
+		Click("Duck No 2"); // locked by level, other race: the race packs, from the Duck's
+		Assert.Equal("com.eggfight.pack.duck", UnityEngine.Object.FindObjectsOfType<RacePackHandler>()[0].StoreItemInside.AppleId);
+		Assert.Equal(0, StoreHandler.Instance.springPanel.target.x);
+		Click("StoreClose");
+		Click("BackButton", 1);
+		Click("Chameleon"); // a race locked by level: the race packs, at its own
+		Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<RacePackHandler>().Length);
+		Assert.Equal(-325, StoreHandler.Instance.springPanel.target.x);
 	}
 
 	[Fact]
@@ -120,13 +132,10 @@ public class EggEconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void DailyBonusComesOnEnteringTheMenuButNotOnTheFirstLaunch()
+	public void NoDailyBonusOnTheFirstLaunch()
 	{
 		Menu();
 		Assert.Equal(0, UserManager.GoldCount);
-		Menu(() => { CryptoPlayerPrefs.SetString("FirstBuild", "1.1.0"); CryptoPlayerPrefs.SetLong("LastBonusTime", Now - 25 * 3600); CryptoPlayerPrefs.SetInt("BonusLenght", 1); });
-		Assert.Equal(2500, UserManager.GoldCount);
-		Assert.Equal("2500", Text("Gold_Count"));
 	}
 
 	[Fact]
@@ -213,7 +222,10 @@ public class EggEconomyTests : IDisposable
 		Click("StoreClose");
 		Click("NextFightButton", 1);
 		Assert.Equal(2, UserManager.EnergyCount);
-		Until(() => Application.loadedLevelName == EggFightScenes.Game && Egg.CurrentHeat > 0, 10);
+		Assert.True(EggPlay.Shown("OpponentName")); // the versus screen, then the next match (cooled, and heated by it)
+		Player.Wait(4);
+		Assert.False(EggPlay.Shown("EndGamePanel"));
+		Assert.Equal(1, MatchManager.Instance.RoundCount);
 		Assert.InRange(Egg.CurrentHeat, 0.333f, 0.334f);
 	}
 

@@ -382,25 +382,12 @@ public class EggFightTests
 	}
 
 	[Fact]
-	public void TheCoinDoublerDoublesTheTallyAndNextFightCoolsAHotEggOrOpensTheEnergyStore()
+	public void TheCoinDoublerDoublesTheTally()
 	{
-		F.Start(() => { Level(5); CryptoPlayerPrefsX.SetBool("HasCoinDubler", true); });
-		UserManager.Instance.ChoosenEggGuy.CurrentHeat = 1;
+		F.Start(() => CryptoPlayerPrefsX.SetBool("HasCoinDubler", true));
 		WinMatch();
 		Player.Wait(7);
 		Assert.Equal("600", EggPlay.Text("WinPrice"));
-		Assert.Equal("3", EggPlay.Text("EnergyNeededCount"));
-		EggPlay.Click("NextFightButton", 0.1f);
-		Assert.True(EggPlay.Shown("StorePanel"));
-		EggPlay.Click("StoreClose");
-		UserManager.EnergyCount = 5;
-		EggPlay.Click("NextFightButton", 0.5f);
-		Assert.Equal(2, UserManager.EnergyCount);
-		Assert.Equal(0, UserManager.Instance.ChoosenEggGuy.CurrentHeat);
-		Assert.True(EggPlay.Shown("OpponentName"));
-		Player.Wait(4);
-		Assert.False(EggPlay.Shown("EndGamePanel"));
-		Assert.Equal(1, MatchManager.Instance.RoundCount);
 	}
 
 	[Fact]

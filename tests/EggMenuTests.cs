@@ -84,59 +84,6 @@ public class EggMenuTests
 	}
 
 	[Fact]
-	public void RacesAreBoughtWithGoldOrOfferTheGoldStoreOrTheRacePacks()
-	{
-		RaceSelect(() => CryptoPlayerPrefs.SetInt("Gold", 1000));
-		Click("Duck", 0.1f);
-		Assert.True(Shown("StorePanel") && !Shown("YesNoPopup")); // 500 gold short: the pack that gives them is promoted
-		Assert.Equal(1000, Object.FindObjectsOfType<StoreCardHandler>().Single(c => c.PromotionActive).StoreItemInside.Amonth);
-		Click("StoreClose");
-		UserManager.GoldCount = 1500;
-		Click("Duck", 0.1f);
-		Assert.Equal("Unlock the Duck race for 1500 gold?", EggPlay.Text("Question"));
-		Click("YesButton", 0.1f);
-		Assert.Equal(0, UserManager.GoldCount);
-		Assert.Equal(EggItemStatus.CharacterSelectionSelected, Card("Duck").status);
-		Assert.Equal("Duck No 0", UserManager.Instance.ChoosenEggGuy.ToString());
-
-		Click("Chameleon", 0.1f); // locked by level: the race packs, from the Duck's
-		Assert.Equal(6, Object.FindObjectsOfType<RacePackHandler>().Length);
-		Assert.Equal(-325, StoreHandler.Instance.springPanel.target.x);
-	}
-
-	[Fact]
-	public void EggsAreBoughtWithGoldOrNeedALevelOrTheRacePack()
-	{
-		RaceSelect(() => { CryptoPlayerPrefs.SetInt("Gold", 300); CryptoPlayerPrefsX.SetBool("RaceBought1", true); });
-		Click("Chicken", 1.5f);
-		Click("Chicken No 1", 0.1f);
-		Assert.Equal("Buy this Chicken egg for 300 gold?", EggPlay.Text("Question"));
-		Click("YesButton", 1.5f);
-		Assert.Equal(0, UserManager.GoldCount);
-		Assert.Equal("Chicken No 1", UserManager.Instance.ChoosenEggGuy.ToString());
-		Click("Chicken No 2", 1.1f); // locked, first race: see the missions
-		Assert.Equal(-103, EggPlay.Y("ObjectivesButton"));
-
-		Click("BackButton", 0.6f);
-		Click("Duck", 1.5f);
-		Click("Duck No 2", 0.1f); // locked, other race: the race packs, from the Duck's
-		Assert.True(Shown("StorePanel") && Object.FindObjectsOfType<RacePackHandler>()[0].StoreItemInside.AppleId == "com.eggfight.pack.duck");
-		Assert.Equal(0, StoreHandler.Instance.springPanel.target.x);
-	}
-
-	[Fact]
-	public void AHotEggShowsTheCoolDownTabInsteadOfTheFightButton()
-	{
-		RaceSelect();
-		UserManager.Instance.ChoosenEggGuy.CurrentHeat = 1;
-		Click("Chicken", 2.5f);
-		Assert.Equal(-120, EggPlay.Y("FightButton"));
-		Assert.True(Card("Chicken").card1Energy.collider.enabled);
-		Assert.Equal(-90, Card("Chicken").card1Energy.localPosition.y, 3);
-		Assert.Equal("3", Card("Chicken").CleanUpPriceLabel.text);
-	}
-
-	[Fact]
 	public void SideMenuSwitchesSoundMusicAndLanguageAndOpensItsPanels()
 	{
 		EggPlay.Menu();

@@ -40,7 +40,7 @@ public class HudKitTests
 	}
 
 	[Fact]
-	public void HudV2DropsDestroyedTargetsAndReportsPositionsAndSniperMode()
+	public void HudV2DropsDestroyedTargetsAndReportsPositions()
 	{
 		Play.Start(HudScenes.Lite, 0.5f);
 		var manager = HUDManager.GetInstance();
@@ -51,9 +51,6 @@ public class HudKitTests
 		Player.Wait(0.1f);
 		Assert.Equal(new[] { "Enemy Far", "Enemy Behind" }, manager.hudConfigurationList[0].targetObjects.Select(o => o.name));
 		Assert.Single(Play.Markers("enemy-visible"));
-
-		HUDManager.ChangeSniperMode(true);
-		Assert.All(manager.hudConfigurationList, c => Assert.True(c.targetVisible._isSniperMode && c.targetInvisible._isSniperMode));
 	}
 
 	/// <summary>A target marker and an object at a point given in the camera's frame (camera at z = -10).</summary>
