@@ -218,9 +218,11 @@ public class HudKitTests
 			Assert.Contains("Resume", Play.Texts("button"));
 			Play.ClickButton("Resume");
 			Assert.Equal(1, Time.timeScale);
+			Play.ClickButton("Pause"); // leaving while paused: the menu runs
 			Play.ClickButton("Exit");
 			Player.Frame();
 			Assert.Equal(HudScenes.Menu, Application.loadedLevelName);
+			Assert.Equal(1, Time.timeScale);
 		}
 	}
 
@@ -262,12 +264,20 @@ public class HudKitTests
 		}
 		HUDManagerWEB.GetInstance().maxItemsToShow = 10;
 		Assert.Equal(3 + 3, HUDManagerWEB.GetInstance().GetTargetPositions().length);
+		// A target added where no manager is in the scene throws nothing.
+		Play.Start(HudScenes.Menu);
+		var stray = new GameObject("Stray");
+		HUDManagerWEB.AddTargetObject(stray);
+		HUDManager.AddTargetObject(stray);
+		Assert.Single(stray.GetComponents<HUDObject>());
 	}
 
 	[Fact]
 	public void EnemySpherePushesHorizontallyAndTurnsEveryFourSeconds()
 	{
-		Play.Start(HudScenes.Lite, 3);
+		Play.Start(HudScenes.Lite);
+		Time.timeScale = 0.9f; // frame times that add up to no whole second
+		Player.Wait(3);
 		var body = GameObject.FindGameObjectsWithTag("Enemy").Single(g => g.name == "Enemy Sphere(Clone)").GetComponent<Rigidbody>();
 		Assert.Equal(Vector3.zero, body.velocity);
 		Vector3 Push() { var before = body.velocity; Player.Wait(1); return body.velocity - before; }

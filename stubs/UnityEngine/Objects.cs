@@ -20,7 +20,8 @@ namespace UnityEngine
 		public override bool Equals(object o) => ReferenceEquals(this, o) || o == null && destroyed;
 		public override int GetHashCode() => id;
 
-		static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
+		// A component made with new (on no GameObject) is invalid, as in Unity.
+		static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed && !(o is Component c && ReferenceEquals(c.gameObject, null));
 		public static bool operator ==(Object a, Object b) => Alive(a) || Alive(b) ? ReferenceEquals(a, b) : true;
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => Alive(o);

@@ -40,7 +40,7 @@ public class HUDTargetWEB
 
 	private Rect[] _availableAreas;
 
-	private int _angle;
+	private float _angle;
 
 	private float _rotationScale;
 
@@ -83,7 +83,7 @@ public class HUDTargetWEB
 	public virtual void Update()
 	{
 		_rotationScale = _boundScaleRotation.x + Mathf.PingPong(Time.time * _rotationSpeed / _scaleRotationPeriod, _boundScaleRotation.y - _boundScaleRotation.x);
-		_angle = (int)(((float)_angle + Time.deltaTime * _rotationSpeed) % 36000f);
+		_angle = (_angle + Time.deltaTime * _rotationSpeed) % 36000f;
 	}
 
 	public virtual bool CheckAreas(HUDObject @object)
@@ -222,7 +222,7 @@ public class HUDManagerWEB : MonoBehaviour
 
 	public HUDTargetWEB targetInvisible;
 
-	private HUDObject[] targetObjects;
+	private HUDObject[] targetObjects = new HUDObject[0];
 
 	public static HUDManagerWEB GetInstance()
 	{

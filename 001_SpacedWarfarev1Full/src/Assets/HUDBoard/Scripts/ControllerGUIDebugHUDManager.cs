@@ -56,6 +56,7 @@ public class ControllerGUIDebugHUDManager : MonoBehaviour
 	{
 
 		//Sample FPS getter.
+		if(Time.deltaTime == 0) return;
 		timeleft -= Time.deltaTime;
 		accum += Time.timeScale/Time.deltaTime;
 		++frames;
@@ -281,6 +282,7 @@ public class ControllerGUIDebugHUDManager : MonoBehaviour
 		//Exit button
 		if(GUI.Button(new Rect(Screen.width * 0.91f, Screen.height * 0.01f, Screen.width * 0.08f, Screen.height * 0.09f), "Exit"))
 		{
+			Time.timeScale = 1;
 			Application.LoadLevel(stringMainMenuToExit);
 		}
 

@@ -27,6 +27,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 	}
 	public	virtual	void	Update()
 	{
+		if ( Time.deltaTime == 0 ) return;
 		timeleft -= Time.deltaTime;
 		accum += Time.timeScale / Time.deltaTime;
 		frames++;
@@ -184,6 +185,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 
 		if ( GUI.Button(new Rect(Screen.width * 0.91f, Screen.height * 0.01f, Screen.width * 0.08f, Screen.height * 0.09f), "Exit") )
 		{
+			Time.timeScale = 1;
 			Application.LoadLevel(stringMainMenuToExit);
 		}
 		if ( GUI.Button(new Rect(Screen.width * 0.61f, Screen.height * 0.01f, Screen.width * 0.3f, Screen.height * 0.09f), RuntimeServices.op_Addition("Debug:", ( ! isDebugScreen ? " OFF " : " ON "))) )

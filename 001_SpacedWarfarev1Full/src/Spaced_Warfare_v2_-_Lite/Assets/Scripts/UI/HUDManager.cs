@@ -9,7 +9,7 @@ public class HUDManager : MonoBehaviour
 	[NonSerialized]
 	public static HUDManager instance;
 
-	public HUDConfiguration[] hudConfigurationList;
+	public HUDConfiguration[] hudConfigurationList = new HUDConfiguration[0];
 
 	public static HUDManager GetInstance()
 	{
