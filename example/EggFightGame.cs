@@ -296,7 +296,7 @@ public static class EggFightGame
 	static void Hud(Transform ui, InGameEffectManager effects)
 	{
 		var hud = Go("HUD", ui);
-		ui.gameObject.AddComponent<HudCloseingHelper>().HudComonent = hud;
+		ui.gameObject.AddComponent<HudClosingHelper>().HudComonent = hud;
 		effects.versusBarAll = Go("VersusBar", hud.transform);
 		effects.versusBarLeft = Go("VersusBarLeft", effects.versusBarAll.transform);
 		effects.versusBarRight = Go("VersusBarRight", effects.versusBarAll.transform);

@@ -404,6 +404,8 @@ public class EggFightTests
 		Assert.True(EggPlay.Shown("Question"));
 		EggPlay.Click("YesButton", 0.1f);
 		Assert.Equal(EggFightScenes.Menu, Application.loadedLevelName);
+		var heard = (System.Delegate)typeof(FacebookManager).GetField("LanguageChanged", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+		Assert.Single(heard.GetInvocationList(), d => d.Target is LeaderBoardMiniHandler); // the first menu's badge is gone
 	}
 
 	[Fact]

@@ -65,6 +65,8 @@ public class EggMenuTests
 		Assert.Equal("1500", Card("Duck").Pricelabel.text);
 		Assert.Equal("Level 5 needed", Card("Chameleon").LevelNeededLabel.text);
 		Assert.Equal("No Connection", Card("Owl").Pricelabel.text); // in app, offline
+		ObjManager.CurrentLevel = 2; // a level up resets the cards: the chosen egg's card shows once
+		Assert.Equal(1, Card("Chicken").EggGuyCardLoadingPlace.childCount);
 
 		Click("Chicken", 2);
 		EggCardHandler Egg(int i) => GameObject.Find("Chicken No " + i).transform.parent.parent.GetComponent<EggCardHandler>();

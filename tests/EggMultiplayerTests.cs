@@ -110,6 +110,11 @@ public class EggMultiplayerTests : IDisposable
 		Assert.False(GameManager.GameInProgress);
 		Player.Wait(3.5f); // both ready: 3.5 s of game time to go
 		Assert.True(GameManager.GameInProgress);
+		AdManager.internetAvailable = true; // online: the exit question counts down
+		Send(new byte[] { 19, 1 }); // the peer pauses: the exit question shows here too
+		Assert.True(YesNoHandle.Instance.IsInvoking("CheckExitTime"));
+		Send(new byte[] { 19, 0 }); // the peer plays on: the question and its countdown go
+		Assert.False(YesNoHandle.PopUpActive || YesNoHandle.Instance.IsInvoking("CheckExitTime"));
 		Input.Tap(512, 300);
 		Player.Wait(0.1f);
 		Assert.Contains(got, m => m[0] == 0); // its jump

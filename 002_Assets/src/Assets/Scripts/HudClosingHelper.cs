@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class HudCloseingHelper : Singleton < HudCloseingHelper >
+public class HudClosingHelper : Singleton < HudClosingHelper >
 {
     public GameObject HudComonent;
 

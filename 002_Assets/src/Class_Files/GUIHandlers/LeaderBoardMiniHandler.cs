@@ -15,6 +15,12 @@ public class LeaderBoardMiniHandler : MonoBehaviour
 		Invoke("UpdateText", 2f);
 	}
 
+	private void OnDestroy()
+	{
+		GameCenterManager.RankingChanged -= UpdateText;
+		FacebookManager.LanguageChanged -= UpdateText;
+	}
+
 	private void UpdateText()
 	{
 		if (GameCenterManager.RankingReady && Application.loadedLevelName == "MainMenu01")

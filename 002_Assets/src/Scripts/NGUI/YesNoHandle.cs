@@ -101,7 +101,12 @@ public class YesNoHandle : Singleton<YesNoHandle> {
 
     public void CancelAllQuestions() {
         CallBack = null;
+        PopUpActive = false;
+        CancelInvoke("CheckExitTime");
         YesNoParent.SetActive(false);
+
+        if (GameCardPlace.transform.childCount != 0)
+            Destroy(GameCardPlace.transform.GetChild(0).gameObject);
     }
 
     public void SetPrice(int Price, bool isEnergy) {

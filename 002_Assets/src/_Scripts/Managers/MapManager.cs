@@ -124,6 +124,7 @@ public class MapManager : Singleton<MapManager>
 		if (currentMap == null)
 		{
 			PreloadNewMap();
+			currentMap = Resources.Load(MapList[CurrentMapIndex].ResourceName);
 		}
 		GameObject gameObject = UnityEngine.Object.Instantiate(currentMap) as GameObject;
 		gameObject.transform.parent = Singleton<MapSummonPlace>.Instance.transform;

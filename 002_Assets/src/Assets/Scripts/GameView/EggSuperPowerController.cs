@@ -364,7 +364,7 @@ public class EggSuperPowerController : MonoBehaviour
 		} else {
 			tempMeshHolder.enabled = false;
 			JumpEffectsActive = false;
-			HudCloseingHelper.Instance.HudComonent.SetActive(false);
+			HudClosingHelper.Instance.HudComonent.SetActive(false);
 		}
 		Invoke("StopOwlPower",OwlPowerDuration);
 		
@@ -396,7 +396,7 @@ public class EggSuperPowerController : MonoBehaviour
 		} else {
 			tempMeshHolder.enabled = true;
 			JumpEffectsActive = true;
-			HudCloseingHelper.Instance.HudComonent.SetActive(true);
+			HudClosingHelper.Instance.HudComonent.SetActive(true);
 		}
 		opponentSuperController.StopOwlForOpponent();
 	}
@@ -630,7 +630,7 @@ public class EggSuperPowerController : MonoBehaviour
 		} else {
 			tempMeshHolder.enabled = false;
 			JumpEffectsActive = false;
-			HudCloseingHelper.Instance.HudComonent.SetActive(false);
+			HudClosingHelper.Instance.HudComonent.SetActive(false);
 		}
 		Invoke("StopCharmelionPower",CharmelionPowerDuration);
 	}
@@ -677,7 +677,7 @@ public class EggSuperPowerController : MonoBehaviour
 		} else {
 			tempMeshHolder.enabled = true;
 			JumpEffectsActive = true;
-			HudCloseingHelper.Instance.HudComonent.SetActive(true);
+			HudClosingHelper.Instance.HudComonent.SetActive(true);
 		}
 		opponentSuperController.StopCharmalionForOpponent();
 	}

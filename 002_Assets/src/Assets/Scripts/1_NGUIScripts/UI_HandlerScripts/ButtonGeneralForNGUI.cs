@@ -14,7 +14,7 @@ public class ButtonGeneralForNGUI : MonoBehaviour
 	
 	void OnClick ()
 	{
-		if(shouldWorkOnPress){
+		if(!shouldWorkOnPress){
 			if(isButtonJump)
 			{
 				Debug.Log("Jump Button Clicked");

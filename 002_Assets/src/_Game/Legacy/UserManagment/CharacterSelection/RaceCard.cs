@@ -294,6 +294,10 @@ public class RaceCard : MonoBehaviour {
                 _eggLockedBarParent.gameObject.SetActive(false);
                 eggBuyBarParent.gameObject.SetActive(false);
 	            LockedPortraidParent.SetActive(false);
+                for (int i = EggGuyCardLoadingPlace.childCount - 1; i >= 0; i--)
+                {
+                    EggGuyCardLoadingPlace.GetChild(i).Recycle();
+                }
                 GameObject SelectedPlayer = Instantiate(EggGuyCardTemplate) as GameObject;
                 SelectedPlayer.transform.parent = EggGuyCardLoadingPlace;
                 SelectedPlayer.transform.localPosition = Vector3.zero;
