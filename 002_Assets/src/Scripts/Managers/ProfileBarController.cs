@@ -95,6 +95,8 @@ public class ProfileBarController : MonoBehaviour
             if (nextFillRate != currentFillRate)
             {
                 currentFillRate = Mathf.Lerp(currentFillRate, nextFillRate, smoothnessOfFillingRate);
+                if (Mathf.Abs(nextFillRate - currentFillRate) < 0.001f)
+                    currentFillRate = nextFillRate;
 			
 
                 if (isParticleEmitter && !isParticleEmitterEnerygMax)

@@ -45,7 +45,7 @@ public class TopBarGuiHandler : MonoBehaviour {
 
     private int CurrentCounterNo = 0;
 
-    private UILabel CurrentCounterLabel;
+    private Dictionary<UILabel, int> CurrentCounterNos = new Dictionary<UILabel, int>();
 
     private bool MultiButtonIsOpen = false;
     private bool ObjectiveIsOpen = false;
@@ -182,7 +182,6 @@ public class TopBarGuiHandler : MonoBehaviour {
     }
 
     private void SetEnergyCount() {
-        CurrentCounterLabel = Energy_Count;
         StartCoroutine(IncreaseLabelWithEffect(Energy_Count, UserManager.EnergyCount));
     }
 
@@ -191,7 +190,6 @@ public class TopBarGuiHandler : MonoBehaviour {
     }
 
     private void SetGoldCount() {
-        CurrentCounterLabel = Gold_Count;
         StartCoroutine(IncreaseLabelWithEffect(Gold_Count, UserManager.GoldCount, Application.loadedLevelName == "GameScene01" ? 3 : 2));
     }
 
@@ -228,7 +226,7 @@ public class TopBarGuiHandler : MonoBehaviour {
     }
 
     private System.Collections.IEnumerator IncreaseLabelWithEffect(UILabel label, int ToAmonth, float MaxDuration = 2) {
-        int MyNo = ++CurrentCounterNo;
+        int MyNo = CurrentCounterNos[label] = ++CurrentCounterNo;
 
         int startingValue = 0;
         int.TryParse(label.text, out startingValue);
@@ -251,7 +249,7 @@ public class TopBarGuiHandler : MonoBehaviour {
             label.text = ((int)currentValue).ToString();
             yield return new WaitForSeconds(TimeBetween);
 
-            if (MyNo != CurrentCounterNo && label == CurrentCounterLabel)
+            if (MyNo != CurrentCounterNos[label])
                 yield break;
         }
 

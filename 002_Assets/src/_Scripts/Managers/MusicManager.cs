@@ -88,7 +88,7 @@ public class MusicManager : Singleton<MusicManager>
 	public void PlayEndGameMusic()
 	{
 		MusicPlayer.clip = IntroMusic;
-		SetMusicOn(IsMusicOn);
+		SetMusicOn(PlayerPrefs.GetInt("PlayMusic", 1) == 1);
 	}
 
 	private void OnLevelWasLoaded(int levelNo)
@@ -114,7 +114,7 @@ public class MusicManager : Singleton<MusicManager>
 		{
 			MusicPlayer.clip = audioClip;
 		}
-		SetMusicOn(IsMusicOn);
+		SetMusicOn(PlayerPrefs.GetInt("PlayMusic", 1) == 1);
 		LastSceneName = Application.loadedLevelName;
 	}
 }
