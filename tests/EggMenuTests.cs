@@ -81,6 +81,9 @@ public class EggMenuTests
 		Assert.Equal(opponent.FullName, EggPlay.Text("OpponentName"));
 		Assert.Contains(opponent.FullName, OpponentManager.Instance.LocalOpponentNames);
 		EggPlay.Until(EggFightScenes.Game, 2);
+		OpponentManager.Instance.OpponentList.Clear(); // no opponent left: the pick fetches the lists again, the opponent stays
+		OpponentManager.Instance.SelectRandomOpponent();
+		Assert.Same(opponent, OpponentManager.Instance.CurrentOpponent);
 	}
 
 	[Fact]

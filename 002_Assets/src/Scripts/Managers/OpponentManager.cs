@@ -39,7 +39,7 @@ public class OpponentManager : Singleton<OpponentManager>
 
 	public void SelectRandomOpponent()
 	{
-		OpponentHolder opponent = OpponentList[0];
+		OpponentHolder opponent = OpponentList.Count > 0 ? OpponentList[0] : null;
 		if (opponent == null)
 		{
 			StartCoroutine(GetPlayerListFromParse());
@@ -145,6 +145,7 @@ public class OpponentManager : Singleton<OpponentManager>
 						{
 							OpponentList.RemoveAt(i);
 							GuyCountToRemove--;
+							break;
 						}
 					}
 					if (searchDone) break;
