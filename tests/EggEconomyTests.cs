@@ -14,10 +14,10 @@ public class EggEconomyTests : IDisposable
 	public void Dispose() => Environment.SetEnvironmentVariable(Parse.ParseConfig.PathVariable, null);
 
 	/// <summary>The menu of a player past the tutorial (a first launch unless `prefs` says otherwise) 2.5 s after it opened
-	/// (daily bonus and gifts checked), online with the sample config, or offline.</summary>
-	static void Menu(Action prefs = null, bool online = false)
+	/// (daily bonus and gifts checked), online with the sample config (or `config`), or offline.</summary>
+	static void Menu(Action prefs = null, bool online = false, string config = null)
 	{
-		Environment.SetEnvironmentVariable(Parse.ParseConfig.PathVariable, online ? Config : null);
+		Environment.SetEnvironmentVariable(Parse.ParseConfig.PathVariable, online ? config ?? Config : null);
 		EggPlay.Start(() =>
 		{
 			CryptoPlayerPrefsX.SetBool("TutorialDone", true);
@@ -191,6 +191,21 @@ public class EggEconomyTests : IDisposable
 		Assert.Equal(500, UserManager.GoldCount);
 	}
 
+	[Fact]
+	public void AGiftSeenBeforeItsStartIsOfferedOnceItHasStarted()
+	{
+		long start = Now - 3600 + 8; // the game reads the dates an hour on: it starts in 8 s
+		string config = Path.Combine(Path.GetTempPath(), "eggfight-config-" + Guid.NewGuid() + ".json");
+		File.WriteAllText(config, File.ReadAllText(Config).Replace("1735689600", start.ToString()));
+		Menu(online: true, config: config);
+		File.Delete(config);
+		Assert.False(EggPlay.Shown("Question"));
+		while (StoreManager.GetDateFromEpoch(start) > DateTime.Now) System.Threading.Thread.Sleep(100);
+		Application.LoadLevel(EggFightScenes.Menu);
+		Player.Wait(3);
+		Assert.Equal("A gift from Egg Fight: 500 gold!", Text("Question"));
+	}
+
 	/// <summary>Race select, Chicken's egg chosen, at level 2 (no mission is reached by one fight).</summary>
 	static void ChickenChosen(Action prefs = null, bool online = false)
 	{
@@ -255,7 +270,7 @@ public class EggEconomyTests : IDisposable
 	public void MissionsShowTextRewardAndCountAndAReachedOneIsRewardedRaisesTheLevelAndIsReplaced()
 	{
 		Menu();
-		Assert.Equal(("Fight 2 times with a Duck egg!", "5", "(2 left)"), (Text("Mission1Text"), Text("Mission1Reward"), Text("Mission1Progress")));
+		Assert.Equal(("Fight 2 times with a Duck egg!", "6", "(2 left)"), (Text("Mission1Text"), Text("Mission1Reward"), Text("Mission1Progress")));
 		Assert.Matches(@"^\d\d:\d\d:\d\d$", Text("Mission1CountDown"));
 		Assert.Equal(("Win 2 fights", "2000", "(2 left)"), (Text("Mission2Text"), Text("Mission2Reward"), Text("Mission2Progress")));
 		CryptoPlayerPrefs.SetInt("WinFight", 2);
@@ -284,8 +299,11 @@ public class EggEconomyTests : IDisposable
 		Assert.Equal(("Daily mission done! The next one comes in", Text("Mission1NextDaily")), (Text("LevelUpMission"), Text("LevelUpProgress")));
 
 		CryptoPlayerPrefs.SetLong("DailyGivenTime", DateTime.Now.AddDays(-2).Ticks);
+		CryptoPlayerPrefs.SetInt("WChicParrot", 1); // a win with a Chicken egg over a Parrot one, before the next daily
 		Player.SendToAll("OnApplicationPause", false); // back from the background after two days
 		Assert.True(EggPlay.Shown("Mission1Frame") && !EggPlay.Shown("Mission1NextDaily"));
+		Assert.Equal((ObjManager.ObjTypes.WinAFightWithChickenToX, RaceTypes.Parrot), (ObjManager.Instance.CurrentObjectiveList[0].Type, ObjManager.Instance.CurrentObjectiveList[0].eggRaceValue));
+		Assert.False(ObjManager.Instance.CheckAndRewardObjectiveCompletion()); // its count starts at 0
 	}
 
 	[Fact]

@@ -578,7 +578,7 @@ public class ObjManager : Singleton<ObjManager>
         ObjectiveHolder newObj = possible[UnityEngine.Random.Range(0, possible.Length)];
         if (CurrentObjectiveList.Any(x => x != null && (x.Type == ObjTypes.FightLocalFight || x.Type == ObjTypes.FightAgainstOtherPeople)))
         {
-            if (newObj.Type == ObjTypes.FightLocalFight || newObj.Type == ObjTypes.FightAgainstOtherPeople)
+            if ((newObj.Type == ObjTypes.FightLocalFight || newObj.Type == ObjTypes.FightAgainstOtherPeople) && possible.Any(x => x.Type != ObjTypes.FightLocalFight && x.Type != ObjTypes.FightAgainstOtherPeople))
             {
                 SetNewObjective(index);
                 return;
@@ -589,7 +589,6 @@ public class ObjManager : Singleton<ObjManager>
         CurrentObjectiveList[index] = newObj;
 
         SaveCurrentObjective(index);
-        ResetObjectiveValue(newObj);
 
         if (CurrentLevel < 2 && newObj.Type == ObjTypes.FightXTimesTotal)
         {
@@ -597,6 +596,7 @@ public class ObjManager : Singleton<ObjManager>
         }
         else
             SetObjectiveValues(index);
+        ResetObjectiveValue(newObj);
     }
 
     void SetDailyComplete()
@@ -735,7 +735,7 @@ public class ObjectiveHolder
     public ObjManager.ObjTypes Type;
     public float ValueConst;
     public float ValueDivider;
-    public int Reward { get { return ((ObjectiveType == ObjectiveGroupType.Daily) ? (5 + Mathf.CeilToInt(LevelStarted / 10)) : ((100 + (((LevelStarted + 1) / 10) * 10)) * 20)); } }
+    public int Reward { get { return ((ObjectiveType == ObjectiveGroupType.Daily) ? (5 + Mathf.CeilToInt(LevelStarted / 10f)) : ((100 + (((LevelStarted + 1) / 10) * 10)) * 20)); } }
     public string GetFormatedDescription()
     {
         string value = Localization.Get(Type.ToString());

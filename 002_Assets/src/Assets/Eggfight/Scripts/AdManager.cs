@@ -134,7 +134,6 @@ public class AdManager : Singleton<AdManager>
                         continue;
                     }
 
-                    CryptoPlayerPrefsX.SetBool("r" + start, true);
                   
 
                     reward.GetField(ref end, "end_date");
@@ -143,6 +142,7 @@ public class AdManager : Singleton<AdManager>
                     {
                         continue;
                     }
+                    CryptoPlayerPrefsX.SetBool("r" + start, true);
                     reward.GetField(ref type, "Type");
                  
 
