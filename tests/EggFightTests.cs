@@ -178,6 +178,10 @@ public class EggFightTests
 		Player.Collide(Clone("ParrotBomb"), Opponent.gameObject, Opponent.transform.position);
 		Assert.Equal(4, health - Opponent.Health);
 		Assert.True(Opponent.SuperPowerController.FrozenFromDizzy);
+		int finished = 0;
+		Clone("PirateShip").GetComponent<PriteShipHandler>().PowerFinished += () => finished++;
+		for (int i = 0; i < 3; i++) F.Tap(512, 300); // the last two cannons sail it away; a tap after that does not again
+		Assert.Equal(1, finished);
 
 		Power(RaceTypes.Penguin);
 		Assert.Equal(6, Object.FindObjectsOfType<PenguenKamikazeHandler>().Length);

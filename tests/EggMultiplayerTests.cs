@@ -151,6 +151,7 @@ public class EggMultiplayerTests : IDisposable
 		Fight(gameMaster: false);
 		CryptoPlayerPrefs.SetInt("Level", 2); // Next Fight shows from level 2
 		WinMatch();
+		Assert.True(MatchManager.Instance.PerfectFinish); // the master's result 3: this side won by KO, untouched
 		got.Clear();
 		Player.Wait(6); // the tally
 		Assert.Equal(8 % MapManager.Instance.MapList.Length, MapManager.Instance.NetworkPreset); // the master's last pick
@@ -182,5 +183,20 @@ public class EggMultiplayerTests : IDisposable
 		Player.Wait(0.1f);
 		Assert.False(NetworkManager.IsConnectedToPeer);
 		Assert.Equal(MainMenuHandler.MenuStages.Start, MainMenuHandler.Instance.CurrentStage);
+	}
+
+	[Fact]
+	public void ThePeersNextFightWithAFullHotEggAndNoEnergyWaitsForTheEnergyStore()
+	{
+		Fight(gameMaster: false);
+		UserManager.Instance.ChoosenEggGuy.CurrentHeat = 1;
+		WinMatch();
+		got.Clear();
+		Send(Msg(17));
+		Assert.True(EggPlay.Shown("StorePanel") && !EggPlay.Shown("Versus"));
+		Assert.Empty(Codes()); // not ready before it pays
+		EggPlay.Click("StoreClose", 0.1f); // it does not: back to the main page
+		Assert.Equal(EggFightScenes.Menu, Application.loadedLevelName);
+		Assert.False(NetworkManager.IsConnectedToPeer);
 	}
 }

@@ -202,6 +202,7 @@ public class EndGameGuiHandler : MonoBehaviour
 	private void GoToNextMatch()
 	{
 		NextFightButton.enabled = false;
+		NextFightButton.collider.enabled = false;
 		 
 		NetworkManager.Instance.ResetNetworkBoolsForANewGame();
 		NetworkManager.Instance.SendGotoNextMatch();
@@ -247,6 +248,8 @@ public class EndGameGuiHandler : MonoBehaviour
                         {
                             UserManager.EnergyCount -= UserManager.Instance.ChoosenEggGuy.Race.EnergyNeededToClean;
                             UserManager.Instance.ChoosenEggGuy.CurrentHeat = 0f;
+                            EnergyNeeded = false;
+                            RemoteWantsNextMatch();
                         }
                         else
                         {
@@ -260,6 +263,8 @@ public class EndGameGuiHandler : MonoBehaviour
                         return;
                     }
                 }, UserManager.Instance.ChoosenEggGuy.Race.EnergyNeededToClean - UserManager.EnergyCount);
+
+                return;
             }
         }
 		

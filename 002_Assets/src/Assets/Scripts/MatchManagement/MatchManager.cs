@@ -288,6 +288,11 @@ public class MatchManager : MonoBehaviour
 				FightTextController.Instance.ShowKo();
 				Player2WinCount++;
 				LastWinnerWasUser=false;
+				break;
+			case 3: //opponent won 
+				FightTextController.Instance.ShowKo();
+				Player1WinCount++;
+				LastWinnerWasUser=true;
 				if(egg.SuperPowerController.PowerImmunityOn)
 				{
                     SuperFinish = true;
@@ -302,11 +307,6 @@ public class MatchManager : MonoBehaviour
                     if (PerfectWin != null)
                         PerfectWin();
 				}
-				break;
-			case 3: //opponent won 
-				FightTextController.Instance.ShowKo();
-				Player1WinCount++;
-				LastWinnerWasUser=true;
 				break;
         }
 
@@ -324,6 +324,11 @@ public class MatchManager : MonoBehaviour
 			Invoke("ShowEndMatch", 4f);
 			
 		    toReset=true;
+
+            if (DidUserWin())
+                CryptoPlayerPrefs.IncrementInt("TotalWinCount");
+		
+			CryptoPlayerPrefs.IncrementInt("TotalMatchCount");
 		}
 
         else

@@ -61,7 +61,7 @@ public class PriteShipHandler : MonoBehaviour
 
 	void Update()
 	{
-		if(!OpponentMode && Time.time > ShootStartTime)
+		if(!OpponentMode && isFadeIn && Time.time > ShootStartTime)
 		{
 			foreach(Touch touch in Input.touches)
 			{
@@ -187,6 +187,7 @@ public class PriteShipHandler : MonoBehaviour
 	{
 		NetworkManager.SuperPowerTouchReceived -= RemoteTouch;
 		CancelInvoke("SailAway");
+		CancelInvoke("Shoot");
 		Invoke("DestroyMe", 1f);
 
 		if(PowerFinished != null)
