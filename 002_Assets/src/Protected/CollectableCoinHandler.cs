@@ -57,6 +57,7 @@ public class CollectableCoinHandler : MonoBehaviour {
                     MatchManager.CollectedGold++;
                     this.ShinyParticle.Spawn<ParticleSystem>(base.transform.position);
                     this.FlyToSky();
+                    break;
                 }
             }
             return;

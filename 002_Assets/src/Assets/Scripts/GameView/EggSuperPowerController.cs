@@ -878,6 +878,7 @@ public class EggSuperPowerController : MonoBehaviour
 		}
 	
         ParticleSystem p = ObjectPoolExtensions.Spawn( particle);
+        CleanAfterPower();
         lastActivePower = p.gameObject;
         p.transform.parent = transform;
         p.transform.localPosition = Vector3.zero;

@@ -246,7 +246,8 @@ public class InGameComboManager : MonoBehaviour
 				textComboUser.color = new Color(1f, 1f, 1f, 1f);
 			}
 			
-			GameEventManager.TriggerSuperBarFillUser(GetComboPercentByHitNumber(numberOfHit[0]));
+			if(!EggSuperPowerController.PowerActive)
+				GameEventManager.TriggerSuperBarFillUser(GetComboPercentByHitNumber(numberOfHit[0]));
 			
 			textComboUser.transform.localScale = Vector3.one;
 			iTween.ScaleFrom(textComboUser.gameObject, iTween.Hash("scale", Vector3.zero, "time", SUPERBAR_FILL_HIT8, "delay", 0.01f)); 

@@ -47,6 +47,7 @@ public class NetworkManager : Singleton<NetworkManager>
     public static bool ReadyForFightOpponent;
     	
     private int FindPlayerCalledTime = 0;
+    private int OpponentFindPlayerCalledTime;
 
     private int numberOfLateMessages = 0;
 
@@ -164,6 +165,7 @@ public class NetworkManager : Singleton<NetworkManager>
             case 11://FindPlayerCallTime
 			
                 int ReceivedTime = BitConverter.ToInt32(byteArray,1);
+                OpponentFindPlayerCalledTime = ReceivedTime;
                 if (ReceivedTime == FindPlayerCalledTime)
                 {
                     IsMasterClient = SystemInfo.deviceUniqueIdentifier.CompareTo(OpponentDeviceId) > 0;
@@ -293,6 +295,10 @@ public class NetworkManager : Singleton<NetworkManager>
                 break;
             case 10://SendMyProfileData
                 OpponentDeviceId = GetString(byteArray,1);
+                if (OpponentFindPlayerCalledTime == FindPlayerCalledTime)
+                {
+                    IsMasterClient = SystemInfo.deviceUniqueIdentifier.CompareTo(OpponentDeviceId) > 0;
+                }
                 break;
             case 13://SendSuperPowerTouch2D
                 if (SuperPowerTouch2dReceived != null)
@@ -699,7 +705,7 @@ public class NetworkManager : Singleton<NetworkManager>
         COB = (COB - TAM) + MMT;
         if(TAM > MMT)
         {
-            COB += 1;
+            COB += 2;
         }
         return COB;
     }
