@@ -48,7 +48,7 @@ public class HUDTargetWEB
 
 	public virtual void Start()
 	{
-		_angleScreenDiagonal = Mathf.Atan2(Screen.height, Screen.width) * 57.29578f;
+		_angleScreenDiagonal = Mathf.Atan2(Screen.height, Screen.width) * Mathf.Rad2Deg;
 		_availableAreas = new Rect[_availableAreasNormalized.Length];
 		for (int i = 0; i < _availableAreasNormalized.Length; i++)
 		{
@@ -102,7 +102,7 @@ public class HUDTargetWEB
 		}
 		if (_snapToArea)
 		{
-			float minDistance = 3.40282347E+38f;
+			float minDistance = float.MaxValue;
 			float clampedX = 0f;
 			float clampedY = 0f;
 			float x = @object.x;
@@ -142,7 +142,7 @@ public class HUDTargetWEB
 	{
 		Vector3 localPosition = Camera.main.transform.InverseTransformPoint(@object.transform.position);
 		float angleRadians = Mathf.Atan2(localPosition.x, localPosition.y);
-		@object.angle = angleRadians * 57.29578f;
+		@object.angle = angleRadians * Mathf.Rad2Deg;
 		Vector3 screenPoint = Camera.main.WorldToScreenPoint(@object.transform.position);
 		@object.x = screenPoint.x;
 		@object.y = (float)Screen.height - screenPoint.y;
@@ -152,21 +152,21 @@ public class HUDTargetWEB
 			if (normalizedAngle > 360f - _angleScreenDiagonal || !(normalizedAngle >= _angleScreenDiagonal))
 			{
 				@object.x = Screen.width;
-				@object.y = (float)Screen.height / 2f - (float)Mathf.Tan(normalizedAngle * ((float)Math.PI / 180f)) * (float)Screen.width / 2f;
+				@object.y = (float)Screen.height / 2f - (float)Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * (float)Screen.width / 2f;
 			}
 			else if (!(normalizedAngle < _angleScreenDiagonal) && !(normalizedAngle > 180f - _angleScreenDiagonal))
 			{
-				@object.x = (float)Screen.width / 2f + 1f / (float)Mathf.Tan(normalizedAngle * ((float)Math.PI / 180f)) * (float)Screen.height / 2f;
+				@object.x = (float)Screen.width / 2f + 1f / (float)Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * (float)Screen.height / 2f;
 				@object.y = 0f;
 			}
 			else if (!(normalizedAngle <= 180f - _angleScreenDiagonal) && !(normalizedAngle >= 180f + _angleScreenDiagonal))
 			{
 				@object.x = 0f;
-				@object.y = (float)Screen.height / 2f + (float)Mathf.Tan(normalizedAngle * ((float)Math.PI / 180f)) * (float)Screen.width / 2f;
+				@object.y = (float)Screen.height / 2f + (float)Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * (float)Screen.width / 2f;
 			}
 			else if (!(normalizedAngle < 180f + _angleScreenDiagonal) && !(normalizedAngle > 360f - _angleScreenDiagonal))
 			{
-				@object.x = (float)Screen.width / 2f - 1f / (float)Mathf.Tan(normalizedAngle * ((float)Math.PI / 180f)) * (float)Screen.height / 2f;
+				@object.x = (float)Screen.width / 2f - 1f / (float)Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * (float)Screen.height / 2f;
 				@object.y = Screen.height;
 			}
 		}
