@@ -46,7 +46,7 @@ public class ControllerGUIMain : MonoBehaviour
 			for (int i = 0; i < mainMenuItems.Length; i++)
 			{
 				mainMenuItem = mainMenuItems[i];
-				if (GUI.Button(new Rect((float)Screen.width * marginFromLeftRatio, (float)Screen.height * (marginFromTopRatio + (float)i * marginBetweenButtonRatio), (float)Screen.width * widthOfButtonRatio, (float)Screen.height * heightOfButtonRatio), mainMenuItem.titleOfButton))
+				if (GUI.Button(new Rect(Screen.width * marginFromLeftRatio, Screen.height * (marginFromTopRatio + i * marginBetweenButtonRatio), Screen.width * widthOfButtonRatio, Screen.height * heightOfButtonRatio), mainMenuItem.titleOfButton))
 				{
 					isLoading = true;
 					Application.LoadLevel(mainMenuItem.nameOfScene);
@@ -55,7 +55,7 @@ public class ControllerGUIMain : MonoBehaviour
 		}
 		else
 		{
-			GUI.Label(new Rect((float)Screen.width * 0.4f, (float)Screen.height * 0.45f, (float)Screen.width * 0.2f, (float)Screen.height * 0.1f), "Loading...");
+			GUI.Label(new Rect(Screen.width * 0.4f, Screen.height * 0.45f, Screen.width * 0.2f, Screen.height * 0.1f), "Loading...");
 		}
 	}
 

@@ -76,7 +76,7 @@ public class HUDTargetWEB
 		{
 			GUI.color = new Color(_startColor.r + (_endColor.r - _startColor.r) * (@object.scale - _boundScale.x) / (_boundScale.y - _boundScale.x), _startColor.g + (_endColor.g - _startColor.g) * (@object.scale - _boundScale.x) / (_boundScale.y - _boundScale.x), _startColor.b + (_endColor.b - _startColor.b) * (@object.scale - _boundScale.x) / (_boundScale.y - _boundScale.x), _startColor.a + (_endColor.a - _startColor.a) * (@object.scale - _boundScale.x) / (_boundScale.y - _boundScale.x));
 		}
-		GUI.DrawTexture(new Rect(@object.x - (float)_texture.width * @object.scale * _rotationScale / 2f, @object.y - (float)_texture.height * @object.scale * _rotationScale / 2f, (float)_texture.width * @object.scale * _rotationScale, (float)_texture.height * @object.scale * _rotationScale), _texture, ScaleMode.ScaleToFit, true, 0f);
+		GUI.DrawTexture(new Rect(@object.x - _texture.width * @object.scale * _rotationScale / 2f, @object.y - _texture.height * @object.scale * _rotationScale / 2f, _texture.width * @object.scale * _rotationScale, _texture.height * @object.scale * _rotationScale), _texture, ScaleMode.ScaleToFit, true, 0f);
 		GUI.color = color;
 	}
 
@@ -145,28 +145,28 @@ public class HUDTargetWEB
 		@object.angle = angleRadians * Mathf.Rad2Deg;
 		Vector3 screenPoint = Camera.main.WorldToScreenPoint(@object.transform.position);
 		@object.x = screenPoint.x;
-		@object.y = (float)Screen.height - screenPoint.y;
+		@object.y = Screen.height - screenPoint.y;
 		if (!@object.visible)
 		{
 			float normalizedAngle = GetNormalizedAngle(@object.angle);
 			if (normalizedAngle > 360f - _angleScreenDiagonal || !(normalizedAngle >= _angleScreenDiagonal))
 			{
 				@object.x = Screen.width;
-				@object.y = (float)Screen.height / 2f - (float)Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * (float)Screen.width / 2f;
+				@object.y = Screen.height / 2f - Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * Screen.width / 2f;
 			}
 			else if (!(normalizedAngle < _angleScreenDiagonal) && !(normalizedAngle > 180f - _angleScreenDiagonal))
 			{
-				@object.x = (float)Screen.width / 2f + 1f / (float)Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * (float)Screen.height / 2f;
+				@object.x = Screen.width / 2f + 1f / Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * Screen.height / 2f;
 				@object.y = 0f;
 			}
 			else if (!(normalizedAngle <= 180f - _angleScreenDiagonal) && !(normalizedAngle >= 180f + _angleScreenDiagonal))
 			{
 				@object.x = 0f;
-				@object.y = (float)Screen.height / 2f + (float)Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * (float)Screen.width / 2f;
+				@object.y = Screen.height / 2f + Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * Screen.width / 2f;
 			}
 			else if (!(normalizedAngle < 180f + _angleScreenDiagonal) && !(normalizedAngle > 360f - _angleScreenDiagonal))
 			{
-				@object.x = (float)Screen.width / 2f - 1f / (float)Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * (float)Screen.height / 2f;
+				@object.x = Screen.width / 2f - 1f / Mathf.Tan(normalizedAngle * Mathf.Deg2Rad) * Screen.height / 2f;
 				@object.y = Screen.height;
 			}
 		}

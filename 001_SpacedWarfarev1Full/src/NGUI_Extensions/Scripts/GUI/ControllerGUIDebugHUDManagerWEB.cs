@@ -44,7 +44,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 		GUI.skin = ( ! isBigScreen ? skinSmallScreen : skinBigScreen );
 		if ( isDebugScreen )
 		{
-			GUI.Label(new Rect((float)Screen.width * 0, (float)Screen.height * 0, Screen.width * 0.35f, Screen.height * 0.1f), RuntimeServices.op_Addition("# Max Items to Target: ", managerHUD.maxItemsToShow));
+			GUI.Label(new Rect(Screen.width * 0, Screen.height * 0, Screen.width * 0.35f, Screen.height * 0.1f), RuntimeServices.op_Addition("# Max Items to Target: ", managerHUD.maxItemsToShow));
 			if ( GUI.Button(new Rect(Screen.width * 0.35f, Screen.height * 0.025f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
 			{
 				managerHUD.maxItemsToShow++;
@@ -53,32 +53,32 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			{
 				managerHUD.maxItemsToShow--;
 			}
-			GUI.Label(new Rect((float)Screen.width * 0, Screen.height * 0.1f, Screen.width * 0.5f, Screen.height * 0.09f), "----- Visible Targets -----");
-			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale By Distance:", ( ! managerHUD.targetVisible._scaleByDistance ? " OFF " : " ON "))) )
+			GUI.Label(new Rect(Screen.width * 0, Screen.height * 0.1f, Screen.width * 0.5f, Screen.height * 0.09f), "----- Visible Targets -----");
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale By Distance:", ( ! managerHUD.targetVisible._scaleByDistance ? " OFF " : " ON "))) )
 			{
 				managerHUD.targetVisible._scaleByDistance = ! managerHUD.targetVisible._scaleByDistance;
 			}
-			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale Type:", managerHUD.targetVisible._scaleType)) )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale Type:", managerHUD.targetVisible._scaleType)) )
 			{
 				ScaleType	newType = ( ScaleType )( ( ( int )managerHUD.targetVisible._scaleType + 1 ) % 4 );
 				managerHUD.targetVisible._scaleType = newType;
 			}
-			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Dynamic Colors:", ( ! managerHUD.targetVisible._dynamicColors ? " OFF " : " ON "))) )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Dynamic Colors:", ( ! managerHUD.targetVisible._dynamicColors ? " OFF " : " ON "))) )
 			{
 				managerHUD.targetVisible._dynamicColors = ! managerHUD.targetVisible._dynamicColors;
 			}
-			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.5f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Reverse Scaling:", ( ! managerHUD.targetVisible._reversedScaling ? " OFF " : " ON "))) )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.5f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Reverse Scaling:", ( ! managerHUD.targetVisible._reversedScaling ? " OFF " : " ON "))) )
 			{
 				managerHUD.targetVisible._reversedScaling = ! managerHUD.targetVisible._reversedScaling;
 			}
-			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Rotation Type:", managerHUD.targetVisible._rotationType)) )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Rotation Type:", managerHUD.targetVisible._rotationType)) )
 			{
 				RotationType	newType2 = ( RotationType )( ( ( int )managerHUD.targetVisible._rotationType + 1 ) % 3 );
 				managerHUD.targetVisible._rotationType = newType2;
 			}
 
 			GUI.Label(new Rect(Screen.width * 0.06f, Screen.height * 0.7f, Screen.width * 0.35f, Screen.height * 0.09f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(managerHUD.targetVisible._boundDistance.x, " Distance "), managerHUD.targetVisible._boundDistance.y));
-			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.725f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.725f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
 			{
 				managerHUD.targetVisible._boundDistance.x++;
 			}
@@ -95,7 +95,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 				managerHUD.targetVisible._boundDistance.y--;
 			}
 			GUI.Label(new Rect(Screen.width * 0.06f, Screen.height * 0.8f, Screen.width * 0.35f, Screen.height * 0.09f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(managerHUD.targetVisible._boundScale.x, " Scale "), managerHUD.targetVisible._boundScale.y));
-			if ( GUI.Button(new Rect((float)Screen.width * 0, Screen.height * 0.825f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.825f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
 			{
 				managerHUD.targetVisible._boundScale.x += 0.1f;
 			}
@@ -197,7 +197,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			PauseResumeGame();
 		}
 
-		GUI.Label(new Rect((float)Screen.width * 0, Screen.height * 0.93f, Screen.width * 0.1f, Screen.height * 0.07f), string.Format("{0:F2}", framePerSecond));
+		GUI.Label(new Rect(Screen.width * 0, Screen.height * 0.93f, Screen.width * 0.1f, Screen.height * 0.07f), string.Format("{0:F2}", framePerSecond));
 	}
 	public	virtual	void	PauseResumeGame()
 	{

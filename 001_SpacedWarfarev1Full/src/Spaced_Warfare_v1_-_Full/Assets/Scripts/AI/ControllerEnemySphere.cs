@@ -27,7 +27,7 @@ public class ControllerEnemySphere : MonoBehaviour
 
 	public void FixedUpdate()
 	{
-		if (Time.time % (float)forceDirectionChangeInSeconds < Time.deltaTime && !isSetDirection)
+		if (Time.time % forceDirectionChangeInSeconds < Time.deltaTime && !isSetDirection)
 		{
 			forceAppliedDirection = Vector3.Scale(forceOnAxes, new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, UnityEngine.Random.Range(-1f, 1f)));
 			isSetDirection = true;
