@@ -1,5 +1,5 @@
 // Working replacements for the UnityScript runtime that compiled UnityScript code calls:
-// Boo.Lang.Runtime.RuntimeServices (dynamic '+' and casts) and UnityScript.Lang.Array (a growable list).
+// Boo.Lang.Runtime.RuntimeServices (dynamic '+') and UnityScript.Lang.Array (a growable list).
 using System;
 using System.Collections;
 
@@ -21,19 +21,6 @@ namespace Boo.Lang.Runtime
 		public static string op_Addition(string a, object b) => a + Convert.ToString(b);
 		public static string op_Addition(object a, string b) => Convert.ToString(a) + b;
 		public static string op_Addition(string a, string b) => a + b;
-
-		/// <summary>A cast that converts: arrays element by element, numbers to numbers.</summary>
-		public static object Coerce(object value, Type toType)
-		{
-			if (value == null || toType.IsInstanceOfType(value)) return value;
-			if (toType.IsArray && value is IEnumerable items)
-			{
-				var list = new ArrayList();
-				foreach (var x in items) list.Add(Coerce(x, toType.GetElementType()));
-				return list.ToArray(toType.GetElementType());
-			}
-			return Convert.ChangeType(value, toType);
-		}
 	}
 }
 

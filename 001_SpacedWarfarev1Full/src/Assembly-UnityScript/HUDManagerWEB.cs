@@ -92,10 +92,9 @@ public class HUDTargetWEB
 		{
 			return true;
 		}
-		Rect[] availableAreas = _availableAreas;
-		for (int i = 0; i < availableAreas.Length; i++)
+		for (int i = 0; i < _availableAreas.Length; i++)
 		{
-			if (availableAreas[i].Contains(new Vector2(@object.x, @object.y)))
+			if (_availableAreas[i].Contains(new Vector2(@object.x, @object.y)))
 			{
 				return true;
 			}
@@ -107,11 +106,10 @@ public class HUDTargetWEB
 			float clampedY = 0f;
 			float x = @object.x;
 			float y = @object.y;
-			Rect[] availableAreas2 = _availableAreas;
-			for (int j = 0; j < availableAreas2.Length; j++)
+			for (int j = 0; j < _availableAreas.Length; j++)
 			{
-				clampedX = Mathf.Clamp(x, availableAreas2[j].x, availableAreas2[j].x + availableAreas2[j].width);
-				clampedY = Mathf.Clamp(y, availableAreas2[j].y, availableAreas2[j].y + availableAreas2[j].height);
+				clampedX = Mathf.Clamp(x, _availableAreas[j].x, _availableAreas[j].x + _availableAreas[j].width);
+				clampedY = Mathf.Clamp(y, _availableAreas[j].y, _availableAreas[j].y + _availableAreas[j].height);
 				float distance = Vector2.Distance(new Vector2(clampedX, clampedY), new Vector2(x, y));
 				if (!(distance >= minDistance))
 				{
@@ -175,20 +173,19 @@ public class HUDTargetWEB
 			float distance = Vector3.Distance(@object.transform.position, Camera.main.transform.position);
 			float normalizedDistance = (distance - _boundDistance.x) / (_boundDistance.y - _boundDistance.x);
 			float scaleFactor = 0f;
-			ScaleType scaleType = _scaleType;
-			if (scaleType == ScaleType.Linear)
+			if (_scaleType == ScaleType.Linear)
 			{
 				scaleFactor = normalizedDistance;
 			}
-			else if (scaleType == ScaleType.Quadratic)
+			else if (_scaleType == ScaleType.Quadratic)
 			{
 				scaleFactor = Mathf.Pow(normalizedDistance, 2f);
 			}
-			else if (scaleType == ScaleType.Cubic)
+			else if (_scaleType == ScaleType.Cubic)
 			{
 				scaleFactor = Mathf.Pow(normalizedDistance, 3f);
 			}
-			else if (scaleType == ScaleType.Exponential)
+			else if (_scaleType == ScaleType.Exponential)
 			{
 				scaleFactor = (Mathf.Exp(normalizedDistance) - 1f) / (Mathf.Exp(1f) - 1f);
 			}
@@ -254,10 +251,8 @@ public class HUDManagerWEB : MonoBehaviour
 	{
 		HUDManagerWEB manager = HUDManagerWEB.GetInstance();
 		ArrayList arrayList = new ArrayList();
-		HUDObject[] targetObjects = manager.targetObjects;
-		for (int i = 0; i < targetObjects.Length; i++)
+		foreach (HUDObject hudObject in manager.targetObjects)
 		{
-			HUDObject hudObject = targetObjects[i];
 			if (hudObject != null)
 			{
 				arrayList.Add(hudObject);
@@ -269,8 +264,7 @@ public class HUDManagerWEB : MonoBehaviour
 	public void Start()
 	{
 		ArrayList arrayList = new ArrayList();
-		string[] tags = targetTags;
-		foreach (string tag in tags)
+		foreach (string tag in targetTags)
 		{
 			GameObject[] taggedObjects = GameObject.FindGameObjectsWithTag(tag);
 			for (int j = 0; j < taggedObjects.Length; j++)
@@ -286,8 +280,7 @@ public class HUDManagerWEB : MonoBehaviour
 	public void Update()
 	{
 		bool hasDestroyedObjects = false;
-		HUDObject[] objects = targetObjects;
-		foreach (HUDObject hudObject in objects)
+		foreach (HUDObject hudObject in targetObjects)
 		{
 			if (hudObject == null)
 			{

@@ -60,8 +60,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			}
 			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale Type:", managerHUD.targetVisible._scaleType)) )
 			{
-				ScaleType	newType = ( ScaleType )( ( ( int )managerHUD.targetVisible._scaleType + 1 ) % 4 );
-				managerHUD.targetVisible._scaleType = newType;
+				managerHUD.targetVisible._scaleType = ( ScaleType )( ( ( int )managerHUD.targetVisible._scaleType + 1 ) % 4 );
 			}
 			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Dynamic Colors:", ( ! managerHUD.targetVisible._dynamicColors ? " OFF " : " ON "))) )
 			{
@@ -73,8 +72,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			}
 			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Rotation Type:", managerHUD.targetVisible._rotationType)) )
 			{
-				RotationType	newType2 = ( RotationType )( ( ( int )managerHUD.targetVisible._rotationType + 1 ) % 3 );
-				managerHUD.targetVisible._rotationType = newType2;
+				managerHUD.targetVisible._rotationType = ( RotationType )( ( ( int )managerHUD.targetVisible._rotationType + 1 ) % 3 );
 			}
 
 			GUI.Label(new Rect(Screen.width * 0.06f, Screen.height * 0.7f, Screen.width * 0.35f, Screen.height * 0.09f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(managerHUD.targetVisible._boundDistance.x, " Distance "), managerHUD.targetVisible._boundDistance.y));
@@ -124,8 +122,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			}
 			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale Type:", managerHUD.targetInvisible._scaleType)) )
 			{
-				ScaleType	newType3 = ( ScaleType )( ( ( int )managerHUD.targetInvisible._scaleType + 1 ) % 4 );
-				managerHUD.targetInvisible._scaleType = newType3;
+				managerHUD.targetInvisible._scaleType = ( ScaleType )( ( ( int )managerHUD.targetInvisible._scaleType + 1 ) % 4 );
 			}
 			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Dynamic Colors:", ( ! managerHUD.targetInvisible._dynamicColors ? " OFF " : " ON "))) )
 			{
@@ -137,8 +134,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			}
 			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Rotation Type:", managerHUD.targetInvisible._rotationType)) )
 			{
-				RotationType	newType4 = ( RotationType )( ( ( int )managerHUD.targetInvisible._rotationType + 1 ) % 3 );
-				managerHUD.targetInvisible._rotationType = newType4;
+				managerHUD.targetInvisible._rotationType = ( RotationType )( ( ( int )managerHUD.targetInvisible._rotationType + 1 ) % 3 );
 			}
 
 			GUI.Label(new Rect(Screen.width * 0.58f, Screen.height * 0.7f, Screen.width * 0.35f, Screen.height * 0.09f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(managerHUD.targetInvisible._boundDistance.x, " Distance "), managerHUD.targetInvisible._boundDistance.y));

@@ -27,20 +27,15 @@ public class HUDManager : MonoBehaviour
 	public static void AddTargetObject(GameObject @object)
 	{
 		HUDManager manager = HUDManager.GetInstance();
-		HUDConfiguration[] configurations = manager.hudConfigurationList;
-		for (int i = 0; i < configurations.Length; i++)
+		foreach (HUDConfiguration configuration in manager.hudConfigurationList)
 		{
-			HUDConfiguration configuration = configurations[i];
-			string[] tags = configuration.targetTags;
-			for (int j = 0; j < tags.Length; j++)
+			foreach (string tag in configuration.targetTags)
 			{
-				string tag = tags[j];
 				if (!(tag == @object.tag))
 				{
 					continue;
 				}
-				object clone = configuration.targetObjects.Clone();
-				HUDObject[] previousObjects = (!(clone is HUDObject[])) ? ((HUDObject[])Boo.Lang.Runtime.RuntimeServices.Coerce(clone, typeof(HUDObject[]))) : ((HUDObject[])clone);
+				HUDObject[] previousObjects = (HUDObject[])configuration.targetObjects.Clone();
 				configuration.targetObjects = new HUDObject[configuration.targetObjects.Length + 1];
 				for (int k = 0; k < previousObjects.Length; k++)
 				{
@@ -55,15 +50,11 @@ public class HUDManager : MonoBehaviour
 	{
 		Debug.Log("RefreshTargetList");
 		HUDManager manager = HUDManager.GetInstance();
-		HUDConfiguration[] configurations = manager.hudConfigurationList;
-		for (int i = 0; i < configurations.Length; i++)
+		foreach (HUDConfiguration configuration in manager.hudConfigurationList)
 		{
-			HUDConfiguration configuration = configurations[i];
 			ArrayList arrayList = new ArrayList();
-			HUDObject[] targetObjects = configuration.targetObjects;
-			for (int j = 0; j < targetObjects.Length; j++)
+			foreach (HUDObject hudObject in configuration.targetObjects)
 			{
-				HUDObject hudObject = targetObjects[j];
 				if (hudObject != null)
 				{
 					arrayList.Add(hudObject);
@@ -76,10 +67,8 @@ public class HUDManager : MonoBehaviour
 	public static void ChangeSniperMode(bool isSniperMode)
 	{
 		HUDManager manager = HUDManager.GetInstance();
-		HUDConfiguration[] configurations = manager.hudConfigurationList;
-		for (int i = 0; i < configurations.Length; i++)
+		foreach (HUDConfiguration configuration in manager.hudConfigurationList)
 		{
-			HUDConfiguration configuration = configurations[i];
 			configuration.targetVisible._isSniperMode = isSniperMode;
 			configuration.targetInvisible._isSniperMode = isSniperMode;
 		}
@@ -87,15 +76,11 @@ public class HUDManager : MonoBehaviour
 
 	public void Start()
 	{
-		HUDConfiguration[] configurations = hudConfigurationList;
-		for (int i = 0; i < configurations.Length; i++)
+		foreach (HUDConfiguration configuration in hudConfigurationList)
 		{
-			HUDConfiguration configuration = configurations[i];
 			ArrayList arrayList = new ArrayList();
-			string[] tags = configuration.targetTags;
-			for (int j = 0; j < tags.Length; j++)
+			foreach (string tag in configuration.targetTags)
 			{
-				string tag = tags[j];
 				GameObject[] taggedObjects = GameObject.FindGameObjectsWithTag(tag);
 				for (int k = 0; k < taggedObjects.Length; k++)
 				{
@@ -125,17 +110,13 @@ public class HUDManager : MonoBehaviour
 
 	public void Update()
 	{
-		HUDConfiguration[] configurations = hudConfigurationList;
-		for (int i = 0; i < configurations.Length; i++)
+		foreach (HUDConfiguration configuration in hudConfigurationList)
 		{
-			HUDConfiguration configuration = configurations[i];
 			bool hasDestroyedObjects = false;
 			if (configuration.targetObjects != null)
 			{
-				HUDObject[] targetObjects = configuration.targetObjects;
-				for (int j = 0; j < targetObjects.Length; j++)
+				foreach (HUDObject hudObject in configuration.targetObjects)
 				{
-					HUDObject hudObject = targetObjects[j];
 					if (hudObject == null)
 					{
 						hasDestroyedObjects = true;
@@ -181,10 +162,8 @@ public class HUDManager : MonoBehaviour
 
 	public void OnGUI()
 	{
-		HUDConfiguration[] configurations = hudConfigurationList;
-		for (int i = 0; i < configurations.Length; i++)
+		foreach (HUDConfiguration configuration in hudConfigurationList)
 		{
-			HUDConfiguration configuration = configurations[i];
 			for (int j = 0; configuration.targetObjects != null && j < configuration.targetObjects.Length && j < configuration.maxItemsToShow && Time.frameCount > 2; j++)
 			{
 				if (!configuration.targetObjects[j].valid)
@@ -243,14 +222,10 @@ public class HUDManager : MonoBehaviour
 	public virtual UnityScript.Lang.Array GetTargetPositions(string tagForTarget)
 	{
 		UnityScript.Lang.Array positions = new UnityScript.Lang.Array();
-		HUDConfiguration[] configurations = hudConfigurationList;
-		for (int i = 0; i < configurations.Length; i++)
+		foreach (HUDConfiguration configuration in hudConfigurationList)
 		{
-			HUDConfiguration configuration = configurations[i];
-			string[] tags = configuration.targetTags;
-			for (int j = 0; j < tags.Length; j++)
+			foreach (string tag in configuration.targetTags)
 			{
-				string tag = tags[j];
 				if (!(tag == tagForTarget))
 				{
 					continue;
