@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 [Serializable]
 public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
@@ -44,7 +43,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 		GUI.skin = ( ! isBigScreen ? skinSmallScreen : skinBigScreen );
 		if ( isDebugScreen )
 		{
-			GUI.Label(new Rect(Screen.width * 0, Screen.height * 0, Screen.width * 0.35f, Screen.height * 0.1f), RuntimeServices.op_Addition("# Max Items to Target: ", managerHUD.maxItemsToShow));
+			GUI.Label(new Rect(Screen.width * 0, Screen.height * 0, Screen.width * 0.35f, Screen.height * 0.1f), "# Max Items to Target: " + managerHUD.maxItemsToShow);
 			if ( GUI.Button(new Rect(Screen.width * 0.35f, Screen.height * 0.025f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
 			{
 				managerHUD.maxItemsToShow++;
@@ -54,28 +53,28 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 				managerHUD.maxItemsToShow--;
 			}
 			GUI.Label(new Rect(Screen.width * 0, Screen.height * 0.1f, Screen.width * 0.5f, Screen.height * 0.09f), "----- Visible Targets -----");
-			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale By Distance:", ( ! managerHUD.targetVisible._scaleByDistance ? " OFF " : " ON "))) )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.09f), "Scale By Distance:" + ( ! managerHUD.targetVisible._scaleByDistance ? " OFF " : " ON ")) )
 			{
 				managerHUD.targetVisible._scaleByDistance = ! managerHUD.targetVisible._scaleByDistance;
 			}
-			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale Type:", managerHUD.targetVisible._scaleType)) )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), "Scale Type:" + managerHUD.targetVisible._scaleType) )
 			{
 				managerHUD.targetVisible._scaleType = ( ScaleType )( ( ( int )managerHUD.targetVisible._scaleType + 1 ) % 4 );
 			}
-			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Dynamic Colors:", ( ! managerHUD.targetVisible._dynamicColors ? " OFF " : " ON "))) )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), "Dynamic Colors:" + ( ! managerHUD.targetVisible._dynamicColors ? " OFF " : " ON ")) )
 			{
 				managerHUD.targetVisible._dynamicColors = ! managerHUD.targetVisible._dynamicColors;
 			}
-			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.5f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Reverse Scaling:", ( ! managerHUD.targetVisible._reversedScaling ? " OFF " : " ON "))) )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.5f, Screen.width * 0.48f, Screen.height * 0.09f), "Reverse Scaling:" + ( ! managerHUD.targetVisible._reversedScaling ? " OFF " : " ON ")) )
 			{
 				managerHUD.targetVisible._reversedScaling = ! managerHUD.targetVisible._reversedScaling;
 			}
-			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Rotation Type:", managerHUD.targetVisible._rotationType)) )
+			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), "Rotation Type:" + managerHUD.targetVisible._rotationType) )
 			{
 				managerHUD.targetVisible._rotationType = ( RotationType )( ( ( int )managerHUD.targetVisible._rotationType + 1 ) % 3 );
 			}
 
-			GUI.Label(new Rect(Screen.width * 0.06f, Screen.height * 0.7f, Screen.width * 0.35f, Screen.height * 0.09f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(managerHUD.targetVisible._boundDistance.x, " Distance "), managerHUD.targetVisible._boundDistance.y));
+			GUI.Label(new Rect(Screen.width * 0.06f, Screen.height * 0.7f, Screen.width * 0.35f, Screen.height * 0.09f), managerHUD.targetVisible._boundDistance.x + " Distance " + managerHUD.targetVisible._boundDistance.y);
 			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.725f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
 			{
 				managerHUD.targetVisible._boundDistance.x++;
@@ -92,7 +91,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			{
 				managerHUD.targetVisible._boundDistance.y--;
 			}
-			GUI.Label(new Rect(Screen.width * 0.06f, Screen.height * 0.8f, Screen.width * 0.35f, Screen.height * 0.09f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(managerHUD.targetVisible._boundScale.x, " Scale "), managerHUD.targetVisible._boundScale.y));
+			GUI.Label(new Rect(Screen.width * 0.06f, Screen.height * 0.8f, Screen.width * 0.35f, Screen.height * 0.09f), managerHUD.targetVisible._boundScale.x + " Scale " + managerHUD.targetVisible._boundScale.y);
 			if ( GUI.Button(new Rect(Screen.width * 0, Screen.height * 0.825f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
 			{
 				managerHUD.targetVisible._boundScale.x += 0.1f;
@@ -116,28 +115,28 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			}
 
 			GUI.Label(new Rect(Screen.width * 0.5f, Screen.height * 0.1f, Screen.width * 0.5f, Screen.height * 0.09f), "----- Invisible Targets -----");
-			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale By Distance:", ( ! managerHUD.targetInvisible._scaleByDistance ? " OFF " : " ON "))) )
+			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.09f), "Scale By Distance:" + ( ! managerHUD.targetInvisible._scaleByDistance ? " OFF " : " ON ")) )
 			{
 				managerHUD.targetInvisible._scaleByDistance = ! managerHUD.targetInvisible._scaleByDistance;
 			}
-			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Scale Type:", managerHUD.targetInvisible._scaleType)) )
+			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.3f, Screen.width * 0.48f, Screen.height * 0.09f), "Scale Type:" + managerHUD.targetInvisible._scaleType) )
 			{
 				managerHUD.targetInvisible._scaleType = ( ScaleType )( ( ( int )managerHUD.targetInvisible._scaleType + 1 ) % 4 );
 			}
-			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Dynamic Colors:", ( ! managerHUD.targetInvisible._dynamicColors ? " OFF " : " ON "))) )
+			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.4f, Screen.width * 0.48f, Screen.height * 0.09f), "Dynamic Colors:" + ( ! managerHUD.targetInvisible._dynamicColors ? " OFF " : " ON ")) )
 			{
 				managerHUD.targetInvisible._dynamicColors = ! managerHUD.targetInvisible._dynamicColors;
 			}
-			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.5f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Reverse Scaling:", ( ! managerHUD.targetInvisible._reversedScaling ? " OFF " : " ON "))) )
+			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.5f, Screen.width * 0.48f, Screen.height * 0.09f), "Reverse Scaling:" + ( ! managerHUD.targetInvisible._reversedScaling ? " OFF " : " ON ")) )
 			{
 				managerHUD.targetInvisible._reversedScaling = ! managerHUD.targetInvisible._reversedScaling;
 			}
-			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), RuntimeServices.op_Addition("Rotation Type:", managerHUD.targetInvisible._rotationType)) )
+			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.6f, Screen.width * 0.48f, Screen.height * 0.09f), "Rotation Type:" + managerHUD.targetInvisible._rotationType) )
 			{
 				managerHUD.targetInvisible._rotationType = ( RotationType )( ( ( int )managerHUD.targetInvisible._rotationType + 1 ) % 3 );
 			}
 
-			GUI.Label(new Rect(Screen.width * 0.58f, Screen.height * 0.7f, Screen.width * 0.35f, Screen.height * 0.09f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(managerHUD.targetInvisible._boundDistance.x, " Distance "), managerHUD.targetInvisible._boundDistance.y));
+			GUI.Label(new Rect(Screen.width * 0.58f, Screen.height * 0.7f, Screen.width * 0.35f, Screen.height * 0.09f), managerHUD.targetInvisible._boundDistance.x + " Distance " + managerHUD.targetInvisible._boundDistance.y);
 			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.725f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
 			{
 				managerHUD.targetInvisible._boundDistance.x++;
@@ -154,7 +153,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			{
 				managerHUD.targetInvisible._boundDistance.y--;
 			}
-			GUI.Label(new Rect(Screen.width * 0.58f, Screen.height * 0.8f, Screen.width * 0.35f, Screen.height * 0.09f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(managerHUD.targetInvisible._boundScale.x, " Scale "), managerHUD.targetInvisible._boundScale.y));
+			GUI.Label(new Rect(Screen.width * 0.58f, Screen.height * 0.8f, Screen.width * 0.35f, Screen.height * 0.09f), managerHUD.targetInvisible._boundScale.x + " Scale " + managerHUD.targetInvisible._boundScale.y);
 
 			if ( GUI.Button(new Rect(Screen.width * 0.52f, Screen.height * 0.825f, Screen.width * 0.05f, Screen.height * 0.05f), "+") )
 			{
@@ -184,7 +183,7 @@ public class ControllerGUIDebugHUDManagerWEB : MonoBehaviour
 			Time.timeScale = 1;
 			Application.LoadLevel(stringMainMenuToExit);
 		}
-		if ( GUI.Button(new Rect(Screen.width * 0.61f, Screen.height * 0.01f, Screen.width * 0.3f, Screen.height * 0.09f), RuntimeServices.op_Addition("Debug:", ( ! isDebugScreen ? " OFF " : " ON "))) )
+		if ( GUI.Button(new Rect(Screen.width * 0.61f, Screen.height * 0.01f, Screen.width * 0.3f, Screen.height * 0.09f), "Debug:" + ( ! isDebugScreen ? " OFF " : " ON ")) )
 		{
 			isDebugScreen = ! isDebugScreen;
 		}
