@@ -35,9 +35,3 @@ public static class AdMob
 	/// <summary>No interstitial is ever loaded: counted, nothing shown.</summary>
 	public static void displayInterstital() => InterstitialDisplayRequests++;
 }
-
-namespace GoogleMobileAds.Common
-{
-	// The game names this namespace in a using line but uses nothing from it.
-	internal static class Placeholder { }
-}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CyrolorCode;
 
 [System.Serializable]
 public class EggRaceData
