@@ -30,14 +30,14 @@ public class ExitToMainMenuHelper : Singleton < ExitToMainMenuHelper >
 			Time.timeScale = 0.002f;
 			Time.fixedDeltaTime = InGameEffectManager.InitialFixedDeltaTime * Time.timeScale / 1.2f;
 			
-			Singleton<YesNoHandle>.Instance.AskExitGameQuestion(obj =>
+			Singleton<YesNoHandle>.Instance.AskExitGameQuestion(exitConfirmed =>
 				{
 					Time.timeScale = 1.2f;
 					Time.fixedDeltaTime = InGameEffectManager.InitialFixedDeltaTime * Time.timeScale / 1.2f;
 					AdManager.ShowBanner(false, true);
 					Everyplay.ResumeRecording();
 					isPaused = false;
-					if (obj)
+					if (exitConfirmed)
 					{
 						if (InTutorial && !TutorialManager.FromInGameTutorial)
 						{

@@ -12,7 +12,7 @@ public class FightAvatarHandler : MonoBehaviour {
         AvatarUs.mainTexture = FacebookManager.ProfilePic;
         LabelUs.text = FacebookManager.FullName;
 
-        OpponentHolder oh = Singleton<OpponentManager>.Instance.CurrentOpponent;
+        OpponentHolder opponent = Singleton<OpponentManager>.Instance.CurrentOpponent;
         if (MatchManager.CurrentGameMode == MatchManager.GameType.Endless)
         {
 	        AvatarOpponent.mainTexture = Singleton<OpponentManager>.Instance.OfflineOpponentIcons[6];	
@@ -20,8 +20,8 @@ public class FightAvatarHandler : MonoBehaviour {
 		}
 		else
 		{
-	        AvatarOpponent.mainTexture = oh.ProfilePic;	
-			LabelOpponent.text = oh.FirstName;
+	        AvatarOpponent.mainTexture = opponent.ProfilePic;	
+			LabelOpponent.text = opponent.FirstName;
 		}
         
     }     

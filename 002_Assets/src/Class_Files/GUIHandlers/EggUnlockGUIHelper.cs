@@ -34,10 +34,10 @@ public class EggUnlockGUIHelper : MonoBehaviour
 	{
 		CallBack = callback;
 		int currentLevel = ObjManager.CurrentLevel;
-		int num = currentLevel - ((obj.ObjectiveType == 0) ? 2 : 0);
+		int lowestUnlockLevel = currentLevel - ((obj.ObjectiveType == 0) ? 2 : 0);
 		foreach (EggRaceData eggRace in Singleton<EggTypeManager>.Instance.EggRace)
 		{
-			if (eggRace.MinLvlRequared <= currentLevel && eggRace.MinLvlRequared >= num && !eggRace.isBought)
+			if (eggRace.MinLvlRequared <= currentLevel && eggRace.MinLvlRequared >= lowestUnlockLevel && !eggRace.isBought)
 			{
 				ShowRaceUnlock(eggRace);
 				Singleton<GameCenterManager>.Instance.SendRaceUnlockAchievement(eggRace);
@@ -45,7 +45,7 @@ public class EggUnlockGUIHelper : MonoBehaviour
 			}
 			foreach (EggGuyData guy in eggRace.GuyList)
 			{
-				if (guy.MinLvlRequared <= currentLevel && guy.MinLvlRequared >= num && !guy.isBought)
+				if (guy.MinLvlRequared <= currentLevel && guy.MinLvlRequared >= lowestUnlockLevel && !guy.isBought)
 				{
 					ShowEggUnlock(guy);
 					return;
@@ -62,8 +62,8 @@ public class EggUnlockGUIHelper : MonoBehaviour
 	{
 		InsideIsRace = true;
 		RaceInside = race;
-		string text = "\n\n" + Localization.Get("Do You want to buy?");
-		Text.text = string.Format(Localization.Get("You've Unlocked {0} Race"), Localization.Get(race.RaceType.ToString())) + text;
+		string buyQuestion = "\n\n" + Localization.Get("Do You want to buy?");
+		Text.text = string.Format(Localization.Get("You've Unlocked {0} Race"), Localization.Get(race.RaceType.ToString())) + buyQuestion;
 		RacePriceLabel.text = race.Price.ToString();
 		EggCard.gameObject.SetActive(false);
 		RaceCard.SetActive(true);
@@ -77,8 +77,8 @@ public class EggUnlockGUIHelper : MonoBehaviour
 		InsideIsRace = false;
 		CanBuyEgg = egg.Race.isBought;
 		EggInside = egg;
-		string text = "\n\n" + Localization.Get("Do You want to buy?");
-		Text.text = string.Format(Localization.Get("You've Unlocked a {0} Egg"), Localization.Get(egg.Race.RaceType.ToString())) + (CanBuyEgg ? text : ("\n\n" + string.Format(Localization.Get("Buy {0} race to buy this egg!"), Localization.Get(egg.Race.RaceType.ToString()))));
+		string buyQuestion = "\n\n" + Localization.Get("Do You want to buy?");
+		Text.text = string.Format(Localization.Get("You've Unlocked a {0} Egg"), Localization.Get(egg.Race.RaceType.ToString())) + (CanBuyEgg ? buyQuestion : ("\n\n" + string.Format(Localization.Get("Buy {0} race to buy this egg!"), Localization.Get(egg.Race.RaceType.ToString()))));
 		EggCard.gameObject.SetActive(true);
 		RaceCard.SetActive(false);
 		EggCard.InitWithEgg(egg);

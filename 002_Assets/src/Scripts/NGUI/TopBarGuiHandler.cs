@@ -146,9 +146,9 @@ public class TopBarGuiHandler : MonoBehaviour {
 
         string sample = "Button:CoinButtonClick";
 
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("Scene", Application.loadedLevelName);
-        AnalyticsManager.AddCreditsWithDefaultParameters(sample, dic);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("Scene", Application.loadedLevelName);
+        AnalyticsManager.AddCreditsWithDefaultParameters(sample, parameters);
     }
 
     private void EnergyButtonClick(GameObject go) {
@@ -156,9 +156,9 @@ public class TopBarGuiHandler : MonoBehaviour {
 
         string sample = "Button:EnergyButtonClick";
 
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("Scene", Application.loadedLevelName);
-        AnalyticsManager.AddCreditsWithDefaultParameters(sample, dic);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("Scene", Application.loadedLevelName);
+        AnalyticsManager.AddCreditsWithDefaultParameters(sample, parameters);
     }
 
     private void HandleConnectionClosed() {
@@ -175,10 +175,10 @@ public class TopBarGuiHandler : MonoBehaviour {
 
         string sample = "Button:ObjectiveButtonClick";
 
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("Scene", Application.loadedLevelName);
-        dic.Add("IsOpen",ObjectiveIsOpen.ToString());
-        AnalyticsManager.AddCreditsWithDefaultParameters(sample, dic);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("Scene", Application.loadedLevelName);
+        parameters.Add("IsOpen",ObjectiveIsOpen.ToString());
+        AnalyticsManager.AddCreditsWithDefaultParameters(sample, parameters);
     }
 
     private void SetEnergyCount() {

@@ -18,7 +18,7 @@ public class MapManager : Singleton<MapManager>
 
 	public static GameEventManager.GameEvent MapSwapCleanUp;
 
-	private static UnityEngine.Object currentMap;
+	private static UnityEngine.Object loadedMapAsset;
 
 	public int CurrentMapIndex;
 
@@ -36,9 +36,9 @@ public class MapManager : Singleton<MapManager>
 
 	private void Start()
 	{
-		if (Application.loadedLevelName == "GameScene01" && currentMap == null)
+		if (Application.loadedLevelName == "GameScene01" && loadedMapAsset == null)
 		{
-			currentMap = Resources.Load(MapList[0].ResourceName);
+			loadedMapAsset = Resources.Load(MapList[0].ResourceName);
 			LastLoadedMapName = MapList[0].ResourceName;
 			LoadMap();
 		}
@@ -66,7 +66,7 @@ public class MapManager : Singleton<MapManager>
 			}
 			else if (Application.loadedLevelName == "MainMenu01")
 			{
-				currentMap = null;
+				loadedMapAsset = null;
 				LastLoadedMapName = null;
 				MatchEnded = true;
 			}
@@ -87,7 +87,7 @@ public class MapManager : Singleton<MapManager>
 
 	private IEnumerator PreloaderHelper()
 	{
-		if (currentMap != null)
+		if (loadedMapAsset != null)
 		{
 			yield return StartCoroutine(UnloadMapHelper());
 		}
@@ -106,14 +106,14 @@ public class MapManager : Singleton<MapManager>
 		string MapNameToLoad = MapList[CurrentMapIndex].ResourceName;
 		MatchEnded = false;
 		print("Preloading " + MapNameToLoad);
-		if (LastLoadedMapName != MapNameToLoad || currentMap == null)
+		if (LastLoadedMapName != MapNameToLoad || loadedMapAsset == null)
 		{
-			ResourceRequest handler = Resources.LoadAsync(MapNameToLoad);
-			while (!handler.isDone)
+			ResourceRequest request = Resources.LoadAsync(MapNameToLoad);
+			while (!request.isDone)
 			{
 				yield return new WaitForSeconds(0.2f);
 			}
-			currentMap = handler.asset;
+			loadedMapAsset = request.asset;
 			LastLoadedMapName = MapNameToLoad;
 		}
 		print("Preloading done");
@@ -121,13 +121,13 @@ public class MapManager : Singleton<MapManager>
 
 	private void LoadMap()
 	{
-		if (currentMap == null)
+		if (loadedMapAsset == null)
 		{
 			PreloadNewMap();
-			currentMap = Resources.Load(MapList[CurrentMapIndex].ResourceName);
+			loadedMapAsset = Resources.Load(MapList[CurrentMapIndex].ResourceName);
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(currentMap) as GameObject;
-		gameObject.transform.parent = Singleton<MapSummonPlace>.Instance.transform;
+		GameObject mapInstance = UnityEngine.Object.Instantiate(loadedMapAsset) as GameObject;
+		mapInstance.transform.parent = Singleton<MapSummonPlace>.Instance.transform;
 		Camera.main.backgroundColor = MapList[CurrentMapIndex].BackgroundColor;
 		RenderSettings.ambientLight = MapList[CurrentMapIndex].AmbientColor;
 	}

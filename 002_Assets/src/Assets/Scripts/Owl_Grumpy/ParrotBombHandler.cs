@@ -40,9 +40,9 @@ public class ParrotBombHandler : MonoBehaviour {
 		else
 			if (collision.transform.tag == "SuperPowerEgg")
             {
-            PenguenKamikazeHandler pp = collision.transform.GetComponent<PenguenKamikazeHandler>();
-            if (pp!=null)
-                pp.DestroyMe();
+            PenguenKamikazeHandler penguin = collision.transform.GetComponent<PenguenKamikazeHandler>();
+            if (penguin!=null)
+                penguin.DestroyMe();
 
             }
 		

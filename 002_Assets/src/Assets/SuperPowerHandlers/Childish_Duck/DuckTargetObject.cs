@@ -62,9 +62,9 @@ public class DuckTargetObject : MonoBehaviour {
             }
         else if (collision.transform.tag == "SuperPowerEgg")
             {
-            PenguenKamikazeHandler pp = collision.transform.GetComponent<PenguenKamikazeHandler>();
-            if (pp!=null)
-                pp.DestroyMe();
+            PenguenKamikazeHandler penguin = collision.transform.GetComponent<PenguenKamikazeHandler>();
+            if (penguin!=null)
+                penguin.DestroyMe();
 
             } 
         }

@@ -266,12 +266,12 @@ public class FightTextController : Singleton<FightTextController> {
 		}
 	}
 
-	public void ShowCustomText(string text, float duration = 1, bool overridePreviousText = false, int TextColor = 0){
-		if (TextColor == 0)
+	public void ShowCustomText(string text, float duration = 1, bool overridePreviousText = false, int colorSign = 0){
+		if (colorSign == 0)
 			FightTestLabel.color = DefaultTextColor;
-		else if (TextColor > 0)
+		else if (colorSign > 0)
 			FightTestLabel.color = GoodTextColor;
-		else if (TextColor < 0)
+		else if (colorSign < 0)
 			FightTestLabel.color = BadTextColor;
 
 		if (overridePreviousText) {

@@ -818,12 +818,12 @@ public class EggController : MonoBehaviour
 
             if (BrokenEggPieces.Count > MaxNumberOfEggSchells)
             {
-                var porcellenCount = BrokenEggPieces.Count - MaxNumberOfEggSchells;
-                for (int i = 0; i < porcellenCount; i++)
+                var excessPieceCount = BrokenEggPieces.Count - MaxNumberOfEggSchells;
+                for (int i = 0; i < excessPieceCount; i++)
                 {
                     Destroy(BrokenEggPieces[i]);
                 }
-                BrokenEggPieces.RemoveRange(0, porcellenCount);
+                BrokenEggPieces.RemoveRange(0, excessPieceCount);
             }
 
 
@@ -849,11 +849,11 @@ public class EggController : MonoBehaviour
 
                     int numOfCoins = 20;
 					float CoinsForceMultiplier = 50;
-                    int div2 = numOfCoins / 2;
+                    int halfCoinCount = numOfCoins / 2;
                     for (int i = 0; i < numOfCoins; i++)
                     {
-                        Vector3 vec = new Vector3((i - div2), (div2 - Mathf.Abs((div2 - i))), 0);
-                        ((CollectableCoinPref.Spawn(transform.position)).GetComponent<Rigidbody>()).AddForce(vec.normalized * CoinsForceMultiplier * UnityEngine.Random.Range(0.5f,1.5f));
+                        Vector3 coinDirection = new Vector3((i - halfCoinCount), (halfCoinCount - Mathf.Abs((halfCoinCount - i))), 0);
+                        ((CollectableCoinPref.Spawn(transform.position)).GetComponent<Rigidbody>()).AddForce(coinDirection.normalized * CoinsForceMultiplier * UnityEngine.Random.Range(0.5f,1.5f));
                     }
 
 				}
@@ -973,8 +973,8 @@ public class EggController : MonoBehaviour
                     var point = Input.touches[0].position;
                     if (InputEggController.instance.CurrentControl == InputEggController.EggControlType.TapToScreen)
                     {
-                        var r1 = Camera.main.WorldToScreenPoint(transform.position);
-                        degree = Mathf.Atan2(point.y - r1.y, r1.x - point.x) * Mathf.Rad2Deg;
+                        var eggScreenPoint = Camera.main.WorldToScreenPoint(transform.position);
+                        degree = Mathf.Atan2(point.y - eggScreenPoint.y, eggScreenPoint.x - point.x) * Mathf.Rad2Deg;
                     } else if (InputEggController.instance.CurrentControl == InputEggController.EggControlType.SwipeAndKick)
                     {
                         degree = Mathf.Atan2(Input.touches[0].deltaPosition.y, -Input.touches[0].deltaPosition.x) * Mathf.Rad2Deg;
@@ -1004,17 +1004,17 @@ public class EggController : MonoBehaviour
             else {
 
                 var opponent = Singleton<GameManager>.Instance.EggObjectUser;
-                var r1 = Mathf.Atan2(opponent.transform.position.y - transform.position.y, transform.position.x - opponent.transform.position.x) * Mathf.Rad2Deg;
+                var angleToOpponent = Mathf.Atan2(opponent.transform.position.y - transform.position.y, transform.position.x - opponent.transform.position.x) * Mathf.Rad2Deg;
                 var randomDegree = Mathf.Pow(UnityEngine.Random.Range(-4.4f, 4.4f), 3);
-                r1 += randomDegree;
-                if (90 - r1 < 0) { r1 -= 360; }
-                degree = Mathf.Clamp(90 - r1, 90, 270);
+                angleToOpponent += randomDegree;
+                if (90 - angleToOpponent < 0) { angleToOpponent -= 360; }
+                degree = Mathf.Clamp(90 - angleToOpponent, 90, 270);
             }
          
 
-            var RotationTime = (Mathf.Abs(Mathf.DeltaAngle(this.transform.rotation.eulerAngles.z, degree)) / 180);
+            var rotationFraction = (Mathf.Abs(Mathf.DeltaAngle(this.transform.rotation.eulerAngles.z, degree)) / 180);
             iTween.RotateTo(this.gameObject, iTween.Hash(
-                "z", degree, "easetype", "easeOutQuart", "time", 0.2f * RotationTime, "ignoretimescale", false, "onComplete", "JumpForKickEnd", "onCompleteTarget", this.gameObject));
+                "z", degree, "easetype", "easeOutQuart", "time", 0.2f * rotationFraction, "ignoretimescale", false, "onComplete", "JumpForKickEnd", "onCompleteTarget", this.gameObject));
         }
 
 
@@ -1089,8 +1089,8 @@ public class EggController : MonoBehaviour
 			
 			if (value != 0)
 			{
-				Vector3 vec = this.torqueVector*TurnPowerGround*-value;
-				this.rigidbody.AddTorque(vec);
+				Vector3 torque = this.torqueVector*TurnPowerGround*-value;
+				this.rigidbody.AddTorque(torque);
 
 			}
 		}
@@ -1158,21 +1158,21 @@ public class EggController : MonoBehaviour
 
 		public static TimeStampedPosition GetInstance(Vector3 pos, float time)
 		{
-			TimeStampedPosition rValue;
+			TimeStampedPosition instance;
 
 
 			if (Pool.Count != 0) {
-				rValue = Pool.Pop();
+				instance = Pool.Pop();
 			}
 			else {
-				rValue = new TimeStampedPosition();
+				instance = new TimeStampedPosition();
 			}
 
-			rValue.timeStamp = time;
-			rValue.position = pos;
+			instance.timeStamp = time;
+			instance.position = pos;
 
 
-			return rValue;
+			return instance;
 		}
 
 		public void Recycle() {

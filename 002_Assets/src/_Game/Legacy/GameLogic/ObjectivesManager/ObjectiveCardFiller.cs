@@ -90,9 +90,9 @@ public class ObjectiveCardFiller : MonoBehaviour {
 		
 		int Price = Mathf.CeilToInt(ObjectiveInside.LevelStarted/2f);
 		Singleton<YesNoHandle>.Instance.AskQuestion(Localization.Get("SkipItText"),
-			(bool obj) => {
+			(bool accepted) => {
 				{
-					if(obj){
+					if(accepted){
 						if(UserManager.EnergyCount >= Price){
 							UserManager.EnergyCount -= Price;
 							Singleton<ObjManager>.Instance.SkipObjective(ObjectiveInside);

@@ -298,12 +298,12 @@ public class RaceCard : MonoBehaviour {
                 {
                     EggGuyCardLoadingPlace.GetChild(i).Recycle();
                 }
-                GameObject SelectedPlayer = Instantiate(EggGuyCardTemplate) as GameObject;
-                SelectedPlayer.transform.parent = EggGuyCardLoadingPlace;
-                SelectedPlayer.transform.localPosition = Vector3.zero;
-                SelectedPlayer.transform.localScale = Vector3.one;
-                SelectedPlayer.transform.localRotation = Quaternion.identity;
-                SelectedPlayer.GetComponent<EggCardHandler>().InitWithEgg(eggGuySelected);
+                GameObject eggCard = Instantiate(EggGuyCardTemplate) as GameObject;
+                eggCard.transform.parent = EggGuyCardLoadingPlace;
+                eggCard.transform.localPosition = Vector3.zero;
+                eggCard.transform.localScale = Vector3.one;
+                eggCard.transform.localRotation = Quaternion.identity;
+                eggCard.GetComponent<EggCardHandler>().InitWithEgg(eggGuySelected);
                 break;
             default:
                 Debug.LogError("Error - Status " + status);
@@ -318,9 +318,9 @@ public class RaceCard : MonoBehaviour {
         if (BackButtonIsOpen == open) return;
 
         BackButtonIsOpen = open;
-        var CardBack = card1Energy.transform.localPosition;
-        CardBack.y = open ? BackButtonOpenY : BackButtonCloseY;
-        iTween.MoveTo(card1Energy.gameObject, iTween.Hash("position", CardBack, "islocal", true, "time", time));
+        var energyTabPos = card1Energy.transform.localPosition;
+        energyTabPos.y = open ? BackButtonOpenY : BackButtonCloseY;
+        iTween.MoveTo(card1Energy.gameObject, iTween.Hash("position", energyTabPos, "islocal", true, "time", time));
         
         card1Energy.collider.enabled = open;
     }
