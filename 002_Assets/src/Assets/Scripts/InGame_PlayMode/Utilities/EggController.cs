@@ -352,12 +352,12 @@ public class EggController : MonoBehaviour
 	}
 
 	private void RemoteJumpForDiveEvent(float value) {
-		// network games are multiplayer, so the remote noteventController sees reverse of the world
+		// network games are multiplayer, so the remote player sees reverse of the world
 		this.JumpForDive(-value);
 	}
 
 	private void RemoteJumpForKickEvent(float value) {
-		// network games are multiplayer, so the remote noteventController sees reverse of the world
+		// network games are multiplayer, so the remote player sees reverse of the world
 		this.JumpForKick(-value);
 	}
 
