@@ -91,11 +91,9 @@ public class EggUnlockGUIHelper : MonoBehaviour
 		AdManager.ShowBanner(true);
 		EggUnlockParent.SetActive(true);
 		EggUnlockParent.transform.localScale = Vector3.zero;
-		float num = 1.6f;
-		iTween.ScaleTo(EggUnlockParent, iTween.Hash(new object[12]
-		{
+		iTween.ScaleTo(EggUnlockParent, iTween.Hash(
 			"scale",
-			Vector3.one * num,
+			Vector3.one * 1.6f,
 			"islocal",
 			true,
 			"time",
@@ -106,7 +104,7 @@ public class EggUnlockGUIHelper : MonoBehaviour
 			"FadeInDone",
 			"onCompleteTarget",
 			base.gameObject
-		}));
+		));
 	}
 
 	private void FadeInDone()
@@ -166,8 +164,7 @@ public class EggUnlockGUIHelper : MonoBehaviour
 		BuyNowButtonTween.PlayReverse();
 		LaterButtonTween.delay = 0f;
 		LaterButtonTween.PlayReverse();
-		iTween.ScaleTo(EggUnlockParent, iTween.Hash(new object[12]
-		{
+		iTween.ScaleTo(EggUnlockParent, iTween.Hash(
 			"scale",
 			Vector3.zero,
 			"islocal",
@@ -180,7 +177,7 @@ public class EggUnlockGUIHelper : MonoBehaviour
 			"FadeOutDone",
 			"onCompleteTarget",
 			base.gameObject
-		}));
+		));
 	}
 
 	private void FadeOutDone()

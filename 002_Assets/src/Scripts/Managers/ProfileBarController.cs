@@ -170,7 +170,7 @@ public class ProfileBarController : MonoBehaviour
  
     private void PointEarn(int userCurrentPoint, int userMaxPointLimit)
     {
-        nextFillRate = (float)userCurrentPoint / (float)userMaxPointLimit;
+        nextFillRate = (float)userCurrentPoint / userMaxPointLimit;
     }
 
     public void addFillRate(float fillRate)

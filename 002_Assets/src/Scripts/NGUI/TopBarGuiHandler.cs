@@ -144,21 +144,19 @@ public class TopBarGuiHandler : MonoBehaviour {
     private void CoinButtonClick(GameObject go) {
         Singleton<StoreHandler>.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.GoldPack);
 
-        string sample = "Button:CoinButtonClick";
 
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("Scene", Application.loadedLevelName);
-        AnalyticsManager.AddCreditsWithDefaultParameters(sample, parameters);
+        AnalyticsManager.AddCreditsWithDefaultParameters("Button:CoinButtonClick", parameters);
     }
 
     private void EnergyButtonClick(GameObject go) {
         Singleton<StoreHandler>.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack);
 
-        string sample = "Button:EnergyButtonClick";
 
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("Scene", Application.loadedLevelName);
-        AnalyticsManager.AddCreditsWithDefaultParameters(sample, parameters);
+        AnalyticsManager.AddCreditsWithDefaultParameters("Button:EnergyButtonClick", parameters);
     }
 
     private void HandleConnectionClosed() {
@@ -173,12 +171,11 @@ public class TopBarGuiHandler : MonoBehaviour {
     private void ObjectiveButtonClick(GameObject go) {
         OpenObjectivesTab(!ObjectiveIsOpen);
 
-        string sample = "Button:ObjectiveButtonClick";
 
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("Scene", Application.loadedLevelName);
         parameters.Add("IsOpen",ObjectiveIsOpen.ToString());
-        AnalyticsManager.AddCreditsWithDefaultParameters(sample, parameters);
+        AnalyticsManager.AddCreditsWithDefaultParameters("Button:ObjectiveButtonClick", parameters);
     }
 
     private void SetEnergyCount() {
@@ -239,7 +236,7 @@ public class TopBarGuiHandler : MonoBehaviour {
         int diff = ToAmonth - startingValue;
         float TimeBetween = Mathf.Clamp((MaxDuration / diff), 0.033f, 0.1f);
 
-        float currentValue = (float)startingValue;
+        float currentValue = startingValue;
         var DiffPerInterval = diff / MaxDuration * TimeBetween;
         if (DiffPerInterval < 1)
             DiffPerInterval = 1;

@@ -31,7 +31,7 @@ public class DuckTargetObject : MonoBehaviour {
 		// LeT it fall nice
         rigidbody.AddForce(0,-50,0);    
 		
-		audio.clip = FlySound[UnityEngine.Random.Range(0, (FlySound.Length))] as AudioClip;
+		audio.clip = FlySound[UnityEngine.Random.Range(0, FlySound.Length)];
 		audio.pitch = Random.Range(0.7f, 1);
 		audio.Play();
 	}

@@ -147,8 +147,7 @@ public class FightTextController : Singleton<FightTextController> {
 	{
 		ShowCustomText (Localization.Get("Perfect") + "!",1f, false,1);
 		FightTestLabel.color = GoodTextColor;
-		AudioClip sound = FacebookManager.LanguageToUse == SystemLanguage.Turkish ? SoundPerfectTR : SoundPerfect;
-		audioSource.PlayOneShot (sound);
+		audioSource.PlayOneShot (FacebookManager.LanguageToUse == SystemLanguage.Turkish ? SoundPerfectTR : SoundPerfect);
 	}
 	
 	public void ShowSuperPowerText (RaceTypes Race)

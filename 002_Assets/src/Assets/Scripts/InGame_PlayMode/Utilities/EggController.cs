@@ -614,7 +614,6 @@ public class EggController : MonoBehaviour
 
 	float GetHealthReduceAmount(float angleOtherEgg, Rigidbody otherEgg)
 	{
-		float rValue = 0f;
 		float HealthReduceMultiplier = 1f;
 
 		if (angleOtherEgg > ANGLE_FOR_EGG_BOTTOMPEAK)
@@ -634,8 +633,7 @@ public class EggController : MonoBehaviour
         var velocityOffPoint = diveDistance / 2;
         velocityOffPoint = Mathf.Clamp(velocityOffPoint,1,7);
 
-		rValue = velocityOffPoint * HealthReduceMultiplier * DamageStatMultiplier;
-		return rValue;
+		return velocityOffPoint * HealthReduceMultiplier * DamageStatMultiplier;
 	}
 
 	void MakeColorNormal()
@@ -726,7 +724,6 @@ public class EggController : MonoBehaviour
 			return;
 		}
 
-        Transform effectTrans = this.eggHitEffect.transform;
 
 		float healthreducePercent;
 
@@ -736,7 +733,7 @@ public class EggController : MonoBehaviour
 
         this.eggPiecesEffect.transform.position = point;
 
-        effectTrans.position = point;
+        this.eggHitEffect.transform.position = point;
 
 
         this.eggPiecesEffect.Emit((int)healthReduceMessage.amountOfHealthReduce);

@@ -228,12 +228,11 @@ public class RaceCard : MonoBehaviour {
                 status = EggItemStatus.Locked;
         }
 
-        RaceTypes raceType = EggRace.RaceType;
 
 
         spriteCharacterPortrait.mainTexture = EggRace.RaceProfileImage;
         spriteCharacterPortraitMini.mainTexture = EggRace.RaceProfileImage;
-        labelCharacterName.text = Localization.Get(raceType.ToString());
+        labelCharacterName.text = Localization.Get(EggRace.RaceType.ToString());
         CleanUpPriceLabel.text = EggRace.EnergyNeededToClean.ToString();
 
 
