@@ -18,7 +18,7 @@ public class EggRotateController : MonoBehaviour {
 	}
 
 	public void StopTornadoEffect() {
-		elapsedTime = 2;
+		elapsedTime = timeForTornadoEffect;
 	}
 
 	void Update () {

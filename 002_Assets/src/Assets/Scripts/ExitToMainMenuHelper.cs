@@ -28,12 +28,12 @@ public class ExitToMainMenuHelper : Singleton < ExitToMainMenuHelper >
 			bool InTutorial = TutorialManager.TutorialInAction;
 			
 			Time.timeScale = 0.002f;
-			Time.fixedDeltaTime = InGameEffectManager.InitialFixedDeltaTime * Time.timeScale / 1.2f;
+			Time.fixedDeltaTime = InGameEffectManager.InitialFixedDeltaTime * Time.timeScale / InGameEffectManager.INITIAL_TIMESCALE;
 			
 			Singleton<YesNoHandle>.Instance.AskExitGameQuestion(exitConfirmed =>
 				{
-					Time.timeScale = 1.2f;
-					Time.fixedDeltaTime = InGameEffectManager.InitialFixedDeltaTime * Time.timeScale / 1.2f;
+					Time.timeScale = InGameEffectManager.INITIAL_TIMESCALE;
+					Time.fixedDeltaTime = InGameEffectManager.InitialFixedDeltaTime * Time.timeScale / InGameEffectManager.INITIAL_TIMESCALE;
 					AdManager.ShowBanner(false, true);
 					Everyplay.ResumeRecording();
 					isPaused = false;
@@ -81,8 +81,8 @@ public class ExitToMainMenuHelper : Singleton < ExitToMainMenuHelper >
 			else
 				{
 				// resume
-				Time.timeScale = 1.2f;
-				Time.fixedDeltaTime = InGameEffectManager.InitialFixedDeltaTime * Time.timeScale / 1.2f;
+				Time.timeScale = InGameEffectManager.INITIAL_TIMESCALE;
+				Time.fixedDeltaTime = InGameEffectManager.InitialFixedDeltaTime * Time.timeScale / InGameEffectManager.INITIAL_TIMESCALE;
 				
 				AdManager.ShowBanner(false, true);
 				

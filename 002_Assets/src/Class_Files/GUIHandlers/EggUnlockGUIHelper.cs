@@ -34,7 +34,7 @@ public class EggUnlockGUIHelper : MonoBehaviour
 	{
 		CallBack = callback;
 		int currentLevel = ObjManager.CurrentLevel;
-		int lowestUnlockLevel = currentLevel - ((obj.ObjectiveType == 0) ? 2 : 0);
+		int lowestUnlockLevel = currentLevel - ((obj.ObjectiveType == ObjectiveHolder.ObjectiveGroupType.Daily) ? 2 : 0);
 		foreach (EggRaceData eggRace in Singleton<EggTypeManager>.Instance.EggRace)
 		{
 			if (eggRace.MinLvlRequared <= currentLevel && eggRace.MinLvlRequared >= lowestUnlockLevel && !eggRace.isBought)

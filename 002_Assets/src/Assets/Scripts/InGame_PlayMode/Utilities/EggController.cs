@@ -592,7 +592,7 @@ public class EggController : MonoBehaviour
 							}
 							if (FirstHitGameTime == 0 )
 							{
-								FirstHitGameTime = 90 - GameManager.TimeReaminingForEndOfRound;
+								FirstHitGameTime = GameManager.TIME_ROUND - GameManager.TimeReaminingForEndOfRound;
 							}
 						}
 						else {
@@ -1031,7 +1031,7 @@ public class EggController : MonoBehaviour
 
             this.rigidbody.velocity = Vector3.zero;
             this.rigidbody.angularVelocity = Vector3.zero;
-            this.rigidbody.AddRelativeForce(Vector3.up * this.JumpStatMultiplier * this.rigidbody.mass * 2, ForceMode.Impulse);
+            this.rigidbody.AddRelativeForce(Vector3.up * this.JumpStatMultiplier * this.rigidbody.mass * SecondJumpMultiplier, ForceMode.Impulse);
             PlayJumpSound();
         }
     }
@@ -1288,9 +1288,9 @@ public class EggController : MonoBehaviour
         {
            
 
-			return "hasTouchedGround: (" + timeAtTouch[0] + ") " + hasTouchedGround +
-					" ,hasTouchedEgg: (" + timeAtTouch[1] + ") " + hasTouchedEgg +
-					" ,hasTouchedBorder: (" + timeAtTouch[2] + ") " + hasTouchedBorder +
+			return "hasTouchedGround: (" + timeAtTouch[(int)TouchableType.Ground] + ") " + hasTouchedGround +
+					" ,hasTouchedEgg: (" + timeAtTouch[(int)TouchableType.Egg] + ") " + hasTouchedEgg +
+					" ,hasTouchedBorder: (" + timeAtTouch[(int)TouchableType.Border] + ") " + hasTouchedBorder +
 					" ,On Ground Last Time : (" + timeAtStateChange[(int)EggState.OnGroundEntered] + ") " +
                     " ,On First Air Last Time : (" + timeAtStateChange[(int)EggState.OnAirAfterFirstJump] + ") " +
 					" ,On Second Air Last Time : (" + timeAtStateChange[(int)EggState.OnAirAfterSecondJump] + ") " +
