@@ -26,14 +26,14 @@ public class LeaderBoardMiniHandler : MonoBehaviour
 		if (GameCenterManager.RankingReady && Application.loadedLevelName == "MainMenu01")
 		{
 			LeaderBoardLabel.text = Singleton<GameCenterManager>.Instance.GetFormatedHighestRank();
-			OpenMultiButtonPanel(LeaderBoardLabel.text != string.Empty);
+			OpenLeaderBoardPanel(LeaderBoardLabel.text != string.Empty);
 			Color color = GoldenIcon.color;
 			color.a = Mathf.Clamp01((501 - Singleton<GameCenterManager>.Instance.HighestRank) / 500f);
 			GoldenIcon.color = color;
 		}
 	}
 
-	public void OpenMultiButtonPanel(bool open, float time = 1f)
+	public void OpenLeaderBoardPanel(bool open, float time = 1f)
 	{
 		if (LeaderBoardIsOpen != open)
 		{

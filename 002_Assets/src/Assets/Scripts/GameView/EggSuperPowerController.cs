@@ -480,10 +480,10 @@ public class EggSuperPowerController : MonoBehaviour
 		Vector3 centerPenguenPosition = raycastEggToEarth.point + Vector3.up * 2;
 		for(int i =0;i<NumberOfKamikazeFighters;i++)
 		{
-			int isEvenForInitialIndex= (i%2 == 0 ? 1 : -1); 
+			int side= (i%2 == 0 ? 1 : -1); 
 			//i also add one more index for random x to make them spread in editor in line at first
 			ObjectPoolExtensions.Spawn(penguenObj).RaiseFromEarth(rigidbody, 
-				centerPenguenPosition +new Vector3(isEvenForInitialIndex*1.1f*(i+1+(isEvenForInitialIndex>0?1:0)) ,0,0 ) ,
+				centerPenguenPosition +new Vector3(side*1.1f*(i+1+(side>0?1:0)) ,0,0 ) ,
 				i*SnakeHitMass+0.8f,
 				eggController.isUserEgg);
 		}
@@ -634,9 +634,9 @@ public class EggSuperPowerController : MonoBehaviour
 		Invoke("StopCharmelionPower",CharmelionPowerDuration);
 	}
 	
-	void HandleHitByOpponentCharmelion(float parameter1)
+	void HandleHitByOpponentCharmelion(float damage)
 	{
-		if(parameter1 > 1 && PowerActive)
+		if(damage > 1 && PowerActive)
 		{
 			GetDizzy(4f);
 			opponentSuperController.HandleOtherSideCharmelion();
@@ -711,14 +711,14 @@ public class EggSuperPowerController : MonoBehaviour
 		FrozenFromPower = true;
 		SuperSpeedPossible = true;
 		
-		GameObject egg2 =  opponentSuperController.gameObject;
+		GameObject opponentEgg =  opponentSuperController.gameObject;
 		
 		
 		opponentSuperController.FreezeInAir(true);
 		opponentSuperController.eggController.FlyEffect.StopEffect();
 		eggController.FlyEffect.StopEffect();
 		
-		Vector3  	eggSecondLastPosition = egg2.transform.position;
+		Vector3  	opponentStartPosition = opponentEgg.transform.position;
 		Invoke("SuperBonusEffectStart",.7f);
 		StartCoroutine(PlayEffectLocal(ChickenPowerEffect,0.7f));
 		rigidbody.isKinematic = true;
@@ -729,25 +729,25 @@ public class EggSuperPowerController : MonoBehaviour
 		float firstJumpTime = 2.45f;
 		float freezeTimeForLogic = 0.2f;
 		float secondJumpTime = 5;
-		Vector3 anotherposition = egg2.transform.position + new Vector3(0, heightPos, 0);
+		Vector3 hoverPosition = opponentEgg.transform.position + new Vector3(0, heightPos, 0);
 		//Distance between two eggs is layer for clamp for camera and boundaries
 		//(and almost distance between eggs), not only for clamp
-		if( egg2.transform.position.x - transform.position.x < 0)
+		if( opponentEgg.transform.position.x - transform.position.x < 0)
 		{
-			anotherposition = new Vector3(Mathf.Clamp(anotherposition.x+rightPosOffset,-18f,18f),
-				anotherposition.y,anotherposition.z);
+			hoverPosition = new Vector3(Mathf.Clamp(hoverPosition.x+rightPosOffset,-18f,18f),
+				hoverPosition.y,hoverPosition.z);
 		}
 		else
 		{
-			anotherposition = new Vector3(Mathf.Clamp(anotherposition.x-rightPosOffset,-18f,18f),
-				anotherposition.y,anotherposition.z);
+			hoverPosition = new Vector3(Mathf.Clamp(hoverPosition.x-rightPosOffset,-18f,18f),
+				hoverPosition.y,hoverPosition.z);
 		}		
 		
-		iTween.MoveTo(gameObject, iTween.Hash("position", anotherposition, "easetype", "easeInOutSine", "time", timeForInitialize, "ignoretimescale", false));
+		iTween.MoveTo(gameObject, iTween.Hash("position", hoverPosition, "easetype", "easeInOutSine", "time", timeForInitialize, "ignoretimescale", false));
 		
-		float fromY =  eggSecondLastPosition.y;
-		float toY = anotherposition.y;
-		float xD = anotherposition.x- eggSecondLastPosition.x;
+		float fromY =  opponentStartPosition.y;
+		float toY = hoverPosition.y;
+		float xD = hoverPosition.x- opponentStartPosition.x;
 		float degreeZ = Mathf.Atan2(fromY - toY, xD) * Mathf.Rad2Deg;
 		float degreeZWithRotationZro = 90-degreeZ;
 		iTween.RotateTo(gameObject, iTween.Hash("z", degreeZWithRotationZro, "easetype", "easeOutQuart", "time",firstJumpTime,"delay",freezeTimeForLogic , "ignoretimescale", false));
@@ -756,7 +756,7 @@ public class EggSuperPowerController : MonoBehaviour
 		});
 		
 		InGameEffectManager.makeSuperBonusLineEffect(degreeZ, 1.6f);
-		StartCoroutine(ChickenSuperJump(egg2,2.7f));
+		StartCoroutine(ChickenSuperJump(opponentEgg,2.7f));
 	}
 	
 	IEnumerator ChickenSuperJump(GameObject otherEgg,float delayTime)

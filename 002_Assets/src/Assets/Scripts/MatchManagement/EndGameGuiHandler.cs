@@ -177,9 +177,9 @@ public class EndGameGuiHandler : MonoBehaviour
                 }
                 else
                 {
-                    StoreHandler.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack, (obj) =>
+                    StoreHandler.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack, (bought) =>
                     {
-                        if (obj)
+                        if (bought)
                         {
                             if (UserManager.EnergyCount >= UserManager.Instance.ChoosenEggGuy.Race.EnergyNeededToClean)
                             {
@@ -240,9 +240,9 @@ public class EndGameGuiHandler : MonoBehaviour
             }
             else
             {
-                StoreHandler.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack, (obj) =>
+                StoreHandler.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack, (bought) =>
                 {
-                    if (obj)
+                    if (bought)
                     {
                         if (UserManager.EnergyCount >= UserManager.Instance.ChoosenEggGuy.Race.EnergyNeededToClean)
                         {

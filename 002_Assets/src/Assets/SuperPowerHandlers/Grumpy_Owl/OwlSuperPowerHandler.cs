@@ -62,12 +62,12 @@ public class OwlSuperPowerHandler : MonoBehaviour {
         {
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.2f,1f));
             var eyeSetPos = new Vector3(UnityEngine.Random.Range(-MaxX, MaxX), UnityEngine.Random.Range(MinY, MaxY), BlackBox.transform.position.z + 1);
-            var go = EvilEyeAnimationPref.Spawn(eyeSetPos);
-            go.transform.parent = transform;
+            var eye = EvilEyeAnimationPref.Spawn(eyeSetPos);
+            eye.transform.parent = transform;
             var scale = UnityEngine.Random.Range(0.5f, 1);
-            go.transform.localScale = new Vector3(scale,scale,scale);
-            EyeList.Add(go);
-            StartingPoses.Add(go.transform.position);
+            eye.transform.localScale = new Vector3(scale,scale,scale);
+            EyeList.Add(eye);
+            StartingPoses.Add(eye.transform.position);
         }
     }
 

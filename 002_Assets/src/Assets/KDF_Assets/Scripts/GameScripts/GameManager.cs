@@ -91,9 +91,9 @@ public class GameManager : Singleton<GameManager>
 		if(GameInProgress
 		   && !TutorialManager.TutorialInAction
 		   && MatchManager.CurrentGameMode != MatchManager.GameType.Endless) {
-			float timePassed = timeRemainig - Time.deltaTime;
-			if (timePassed > 0)
-				timeRemainig = timePassed;
+			float newTimeRemaining = timeRemainig - Time.deltaTime;
+			if (newTimeRemaining > 0)
+				timeRemainig = newTimeRemaining;
 			else {
 				timeRemainig = 0;
 				Singleton<NetworkManager>.Instance.SendTimeRemaining (0);
@@ -132,10 +132,10 @@ public class GameManager : Singleton<GameManager>
 		brokenEgg.transform.localRotation = Quaternion.identity;
 		brokenEgg.transform.localScale = Vector3.one;
 		
-		MeshRenderer[] brokenEggRenderer = brokenEgg.GetComponentsInChildren<MeshRenderer>();
+		MeshRenderer[] brokenEggRenderers = brokenEgg.GetComponentsInChildren<MeshRenderer>();
 		
-		foreach (MeshRenderer eggRenderer_ in brokenEggRenderer)
-			eggRenderer_.material.mainTexture = eggGuy.EggTexture;
+		foreach (MeshRenderer brokenRenderer in brokenEggRenderers)
+			brokenRenderer.material.mainTexture = eggGuy.EggTexture;
 		
 		brokenEggTransform.gameObject.SetActive (false);
 		
@@ -169,11 +169,11 @@ public class GameManager : Singleton<GameManager>
 		GameObject EggUserComponentPrefInstance = (GameObject)Instantiate(EggUserComponentPref);
 		EggUserComponentPrefInstance.transform.parent = EggObjectUser.transform;
 		
-		opponentSelectedEgg = Singleton<UserManager>.Instance.ChoosenEggGuy;
+		EggGuyData userSelectedEgg = Singleton<UserManager>.Instance.ChoosenEggGuy;
 		if(TutorialManager.TutorialInAction)
-			opponentSelectedEgg = Singleton<EggTypeManager>.Instance.ListOfAllGameEggs[4];
+			userSelectedEgg = Singleton<EggTypeManager>.Instance.ListOfAllGameEggs[4];
 
-		AssignEggToEggBase(EggObjectUser, opponentSelectedEgg);
+		AssignEggToEggBase(EggObjectUser, userSelectedEgg);
 		
 		// sets kinematic mode for the falling animation
 		EggObjectUser.rigidbody.isKinematic = true;

@@ -264,12 +264,12 @@ public class InGameComboManager : MonoBehaviour
 		return GetComboPercentByHitNumber(numberOfHitTaken) * SUPERBAR_FILL_HITTAKEN_PERCENT;
 	}
 	
-	private float GetComboPercentByHitNumber(int numberOfHit) {
+	private float GetComboPercentByHitNumber(int hitCount) {
 		float comboPercent;
 		
-		if(numberOfHit > 0 && numberOfHit <= 10) {
+		if(hitCount > 0 && hitCount <= 10) {
 			
-			switch(numberOfHit) {
+			switch(hitCount) {
 				case 1:
 					comboPercent = SUPERBAR_FILL_HIT1;
 					break;
@@ -305,7 +305,7 @@ public class InGameComboManager : MonoBehaviour
 					break;
 			}
 		}
-		else if(numberOfHit > 10) {
+		else if(hitCount > 10) {
 			comboPercent = SUPERBAR_FILL_HIT10Upper;
 		}
 		else {

@@ -23,8 +23,8 @@ public class ManuEggCreationHelper : MonoBehaviour {
 	void HandleLanguageChanged ()
 	{
 		for(int i=0;i<EggBackgroundList.Length;i++){
-			GameObject Target = EggBackgroundList[i];
-			UILabel BackgroundLabel = Target.GetComponentInChildren<UILabel>();
+			GameObject background = EggBackgroundList[i];
+			UILabel BackgroundLabel = background.GetComponentInChildren<UILabel>();
 			string key = "EggFact"+(CurrentRaceIndex*4 + i+1);
 			string text = Localization.Get(key);
 			if(text == key){
@@ -41,17 +41,17 @@ public class ManuEggCreationHelper : MonoBehaviour {
 		
 		for(int i=0;i<EggPlaceList.Length;i++){
 			if(eggRace.LastChoosenGuyIndex != i) {
-				GameObject PopulationCard = Instantiate(EggCardTemplate) as GameObject;
-				EggCardHandler PopulationCardHandler = PopulationCard.GetComponent<EggCardHandler>();
-				EggCardHandlerList[i] = PopulationCardHandler;
-				PopulationCard.transform.parent = EggPlaceList[i];
-				PopulationCard.transform.localPosition = Vector3.zero;
-				PopulationCard.transform.localScale = Vector3.one;
-				PopulationCard.transform.localRotation = Quaternion.identity;
+				GameObject card = Instantiate(EggCardTemplate) as GameObject;
+				EggCardHandler cardHandler = card.GetComponent<EggCardHandler>();
+				EggCardHandlerList[i] = cardHandler;
+				card.transform.parent = EggPlaceList[i];
+				card.transform.localPosition = Vector3.zero;
+				card.transform.localScale = Vector3.one;
+				card.transform.localRotation = Quaternion.identity;
 	
-				PopulationCardHandler.InitWithEgg(eggRace.GuyList[i]);
-				PopulationCardHandler.StartComeInFromBelowAnimation();
-				PopulationCardHandler.EggCardIndex = i;
+				cardHandler.InitWithEgg(eggRace.GuyList[i]);
+				cardHandler.StartComeInFromBelowAnimation();
+				cardHandler.EggCardIndex = i;
 			}else if(SelectedEggObject != null){
 				StartCoroutine(AssignSendEggCard(SelectedEggObject,i));
 			}
@@ -77,20 +77,20 @@ public class ManuEggCreationHelper : MonoBehaviour {
 	
 	IEnumerator AssignSendEggCard(GameObject SelectedEggObject , int i){
 		yield return new WaitForSeconds(1.1f);// just waiting to go after the animation a little to let that go firsts
-		GameObject PopulationCard = SelectedEggObject;
-		EggCardHandler PopulationCardHandler = PopulationCard.GetComponent<EggCardHandler>();
-		PopulationCardHandler.EggCardIndex = i;
-		SelectedCard = PopulationCardHandler;
-		EggCardHandlerList[i] = PopulationCardHandler;
+		GameObject card = SelectedEggObject;
+		EggCardHandler cardHandler = card.GetComponent<EggCardHandler>();
+		cardHandler.EggCardIndex = i;
+		SelectedCard = cardHandler;
+		EggCardHandlerList[i] = cardHandler;
 		
-		PopulationCard.transform.parent = EggPlaceList[i];
-		PopulationCard.transform.localPosition = Vector3.zero;
-		PopulationCard.transform.localScale = Vector3.one;
-		Transform CardChild = PopulationCard.transform.GetChild(0);
+		card.transform.parent = EggPlaceList[i];
+		card.transform.localPosition = Vector3.zero;
+		card.transform.localScale = Vector3.one;
+		Transform CardChild = card.transform.GetChild(0);
 		CardChild.transform.localScale = BigEggCardPlace.transform.localScale;
 		CardChild.transform.position = BigEggCardPlace.transform.position;
-		ObjectInProgress = PopulationCardHandler.Button.gameObject;
-		MainMenuHandler.OpenCoolDownTap(PopulationCardHandler.EggGuyInside.CurrentHeat!=0);
+		ObjectInProgress = cardHandler.Button.gameObject;
+		MainMenuHandler.OpenCoolDownTap(cardHandler.EggGuyInside.CurrentHeat!=0);
 	}
 	
 	void SetButtonFunction(){
@@ -134,8 +134,8 @@ public class ManuEggCreationHelper : MonoBehaviour {
 			
 		}else{
 			print("it is not bought yet");
-			Singleton<EggTypeManager>.Instance.BuyEggCard(EggGuyInProgress, true, (bool obj) => {
-				if(obj)
+			Singleton<EggTypeManager>.Instance.BuyEggCard(EggGuyInProgress, true, (bool bought) => {
+				if(bought)
 				{
 					eggHandler.EggBuyAnimation();
 					CardClicked(ObjectInProgress);
