@@ -19,9 +19,7 @@ public class EggCrackHandler : MonoBehaviour {
 	private void CheckCracks() {
 
 
-		var currentHealth = (float)controller.Health;
-
-		float alpha = 1- (currentHealth -HealthToReachFullCrack) / (controller.MaxHealth - HealthToReachFullCrack);
+		float alpha = 1- (controller.Health -HealthToReachFullCrack) / (controller.MaxHealth - HealthToReachFullCrack);
 		SetCrack(alpha);
 	}
 

@@ -38,17 +38,9 @@ public class LeaderBoardMiniHandler : MonoBehaviour
 		if (LeaderBoardIsOpen != open)
 		{
 			LeaderBoardIsOpen = open;
-			Vector3 localPosition = base.transform.localPosition;
+			Vector3 localPosition = transform.localPosition;
 			localPosition.y = ((!open) ? ClosePos : OpenPos);
-			iTween.MoveTo(base.gameObject, iTween.Hash(new object[6]
-			{
-				"position",
-				localPosition,
-				"islocal",
-				true,
-				"time",
-				time
-			}));
+			iTween.MoveTo(gameObject, iTween.Hash("position", localPosition, "islocal", true, "time", time));
 		}
 	}
 

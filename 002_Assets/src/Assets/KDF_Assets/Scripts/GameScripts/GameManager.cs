@@ -42,7 +42,7 @@ public class GameManager : Singleton<GameManager>
         if (!StoreManager.IsLowEndDevice ()) {
             Application.targetFrameRate = 60;
         }
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         timeRemainig = TIME_ROUND;
         GameInProgress = false;
@@ -185,9 +185,6 @@ public class GameManager : Singleton<GameManager>
         }
 
 		
-		EggUser euser = EggObjectUser.GetComponentInChildren<EggUser> ();
-
-		EggController econtroller = EggObjectUser.GetComponent<EggController> ();
 	}
 	
 	private void SpawnOpponent(EggGuyData guyInRace)

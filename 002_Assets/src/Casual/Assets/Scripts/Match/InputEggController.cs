@@ -65,10 +65,7 @@ public class InputEggController : MonoBehaviour
 	
 	private string _GetCurrentControlName()
 	{
-		string controlName = string.Empty;
-		controlName = "Dive & Kick";
-
-		return controlName;
+		return "Dive & Kick";
 	}
 	
 	public static void ChangeControl()

@@ -77,16 +77,15 @@ public class ManuEggCreationHelper : MonoBehaviour {
 	
 	IEnumerator AssignSendEggCard(GameObject SelectedEggObject , int i){
 		yield return new WaitForSeconds(1.1f);// just waiting to go after the animation a little to let that go firsts
-		GameObject card = SelectedEggObject;
-		EggCardHandler cardHandler = card.GetComponent<EggCardHandler>();
+		EggCardHandler cardHandler = SelectedEggObject.GetComponent<EggCardHandler>();
 		cardHandler.EggCardIndex = i;
 		SelectedCard = cardHandler;
 		EggCardHandlerList[i] = cardHandler;
 		
-		card.transform.parent = EggPlaceList[i];
-		card.transform.localPosition = Vector3.zero;
-		card.transform.localScale = Vector3.one;
-		Transform CardChild = card.transform.GetChild(0);
+		SelectedEggObject.transform.parent = EggPlaceList[i];
+		SelectedEggObject.transform.localPosition = Vector3.zero;
+		SelectedEggObject.transform.localScale = Vector3.one;
+		Transform CardChild = SelectedEggObject.transform.GetChild(0);
 		CardChild.transform.localScale = BigEggCardPlace.transform.localScale;
 		CardChild.transform.position = BigEggCardPlace.transform.position;
 		ObjectInProgress = cardHandler.Button.gameObject;
