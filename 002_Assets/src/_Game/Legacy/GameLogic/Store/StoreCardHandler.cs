@@ -79,7 +79,7 @@ public class StoreCardHandler : StoreCardInterface {
 
 		PromotionObject.SetActive(promotion);
 		if(promotion){
-			PromotionLabel.text = (item.Amonth * 0.5f) + "";
+			PromotionLabel.text = (item.Amonth * StoreManager.PromotionMultiplier) + "";
 			PromotionSprite.spriteName = StoreItemInside.Type == StoreManager.StoreItemObject.StoreItemType.GoldPack? "01IconCoin":"01IconEnergy" ;		
 		}		
 		
