@@ -43,15 +43,15 @@ public class CollectableCoinHandler : MonoBehaviour {
         }
         else
         {
-            foreach (Touch item in Input.touches)
+            foreach (Touch touch in Input.touches)
             {
-                if (item.phase != TouchPhase.Began)
+                if (touch.phase != TouchPhase.Began)
                 {
                     continue;
                 }
-                Vector3 vector = Camera.main.WorldToScreenPoint(base.transform.position);
-                float squareMagnitude = (item.position - (Vector2)vector).magnitude;
-                if (squareMagnitude < 70f * Screen.width / 1024f)
+                Vector3 screenPos = Camera.main.WorldToScreenPoint(base.transform.position);
+                float touchDistance = (touch.position - (Vector2)screenPos).magnitude;
+                if (touchDistance < 70f * Screen.width / 1024f)
                 {
                     this.CoinClaimed = true;
                     MatchManager.CollectedGold++;

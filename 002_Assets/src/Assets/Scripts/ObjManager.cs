@@ -217,7 +217,7 @@ public class ObjManager : Singleton<ObjManager>
         {
             UserManager.EnergyCount += CurrentObjectiveList[index].Reward;
         }
-        int objValue = CurrentObjectiveList[index].ObjectiveType == ObjectiveHolder.ObjectiveGroupType.Daily ? 3 : 1;
+        int levelGain = CurrentObjectiveList[index].ObjectiveType == ObjectiveHolder.ObjectiveGroupType.Daily ? 3 : 1;
         if (LevelComplete != null)
         {
             LevelComplete(CurrentObjectiveList[index]);
@@ -229,7 +229,7 @@ public class ObjManager : Singleton<ObjManager>
             SetDailyComplete();
         }
 
-        CurrentLevel += objValue;
+        CurrentLevel += levelGain;
     }
 
     private int GetObjectiveFullValue(ObjectiveHolder Obj)
@@ -560,13 +560,13 @@ public class ObjManager : Singleton<ObjManager>
         }
         else
         {
-            GenericEqualityComparer<ObjectiveHolder> penguinComparer = new GenericEqualityComparer<ObjectiveHolder>(
+            GenericEqualityComparer<ObjectiveHolder> typeComparer = new GenericEqualityComparer<ObjectiveHolder>(
                     (a, b) =>
                     {
                         return (a != null && b != null && a.Type == b.Type);
                     }
                 );
-            possible = filteredObj.Except(CurrentObjectiveList, penguinComparer).ToArray();
+            possible = filteredObj.Except(CurrentObjectiveList, typeComparer).ToArray();
 
         }
 

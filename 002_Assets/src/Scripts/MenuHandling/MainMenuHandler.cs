@@ -353,12 +353,12 @@ public class MainMenuHandler : Singleton<MainMenuHandler>
 
   private void SendFlyingCoin()
   {
-    Vector3 startPos = PlayEndless.transform.position + Vector3.back * 3f;
-    startPos.x += UnityEngine.Random.Range(-.2f, .2f);
-    startPos.y += UnityEngine.Random.Range(-.04f, .04f);
+    Vector3 targetPos = PlayEndless.transform.position + Vector3.back * 3f;
+    targetPos.x += UnityEngine.Random.Range(-.2f, .2f);
+    targetPos.y += UnityEngine.Random.Range(-.04f, .04f);
 
-    CoinFlyAnimator coinA = StoreHandler.Instance.EnergyFlyPref.Spawn();
-    coinA.FlyTo(TopBarGuiHandler.EnergyFlyEndPos.position, startPos, PlayEndless.GetComponentInChildren<UILabel>(), 1f, 1f);
+    CoinFlyAnimator energyCoin = StoreHandler.Instance.EnergyFlyPref.Spawn();
+    energyCoin.FlyTo(TopBarGuiHandler.EnergyFlyEndPos.position, targetPos, PlayEndless.GetComponentInChildren<UILabel>(), 1f, 1f);
   }
 
   void Update()

@@ -78,10 +78,10 @@ public class YesNoHandle : Singleton<YesNoHandle> {
     }
 
     public void AskBuyRaceQuestion(EggRaceData Race, Action<bool> callback) {
-        UnityEngine.GameObject bgObject = Instantiate(EggRaceTemplate) as UnityEngine.GameObject;
-        bgObject.transform.GetChild(1).GetComponent<UITexture>().mainTexture = Race.RaceProfileImage;
+        UnityEngine.GameObject raceCard = Instantiate(EggRaceTemplate) as UnityEngine.GameObject;
+        raceCard.transform.GetChild(1).GetComponent<UITexture>().mainTexture = Race.RaceProfileImage;
 
-        AskQuestion(string.Format(Localization.Get("UnlockRaceString"), Localization.Get(Race.RaceType.ToString()), Race.Price), callback, bgObject,2);
+        AskQuestion(string.Format(Localization.Get("UnlockRaceString"), Localization.Get(Race.RaceType.ToString()), Race.Price), callback, raceCard,2);
         isPurchaseQuestion = true;
     }
 
@@ -91,9 +91,9 @@ public class YesNoHandle : Singleton<YesNoHandle> {
         ExitTime = DateTime.Now.AddSeconds(60);
         ExitQuestion = Localization.Get(TutorialManager.TutorialInAction ? "AfterTutorialExit" : "ExitMatch");
 
-        AskQuestion(ExitQuestion, obj => {
+        AskQuestion(ExitQuestion, answer => {
             CancelInvoke("CheckExitTime");
-            callback(obj);
+            callback(answer);
         },null, 0,TutorialManager.TutorialInAction);
         if (!TutorialManager.TutorialInAction && AdManager.internetAvailable && MatchManager.CurrentGameMode != MatchManager.GameType.Endless)
             InvokeRepeating("CheckExitTime", 0, 0.002f);

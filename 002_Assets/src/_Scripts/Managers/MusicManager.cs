@@ -37,13 +37,13 @@ public class MusicManager : Singleton<MusicManager>
 
 	public void SetMusicOn(bool On)
 	{
-		bool flag = On;
+		bool playMusic = On;
 		if (!IsSoundOn || OBJCPlugin.IsMusicPlaying())
 		{
-			flag = false;
+			playMusic = false;
 		}
-		IsMusicOn = flag;
-		if (flag && Application.loadedLevel != 0)
+		IsMusicOn = playMusic;
+		if (playMusic && Application.loadedLevel != 0)
 		{
 			MusicPlayer.Play();
 		}
@@ -54,7 +54,7 @@ public class MusicManager : Singleton<MusicManager>
 		PlayerPrefs.SetInt("PlayMusic", On ? 1 : 0);
 		if (Application.loadedLevelName == "MainMenu01")
 		{
-			((Component)Singleton<MainMenuHandler>.Instance.MusicButton.transform.GetChild(0)).GetComponent<UISprite>().spriteName = (flag ? "IconMusicOn" : "IconMusicOff");
+			((Component)Singleton<MainMenuHandler>.Instance.MusicButton.transform.GetChild(0)).GetComponent<UISprite>().spriteName = (playMusic ? "IconMusicOn" : "IconMusicOff");
 		}
 	}
 

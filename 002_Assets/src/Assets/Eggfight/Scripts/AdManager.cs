@@ -163,7 +163,7 @@ public class AdManager : Singleton<AdManager>
                     }
 
                     // call question
-                    Singleton<YesNoHandle>.Instance.AskQuestion(rewardText, reward2 =>
+                    Singleton<YesNoHandle>.Instance.AskQuestion(rewardText, answer =>
                     {
                         if (isGold)
                         {

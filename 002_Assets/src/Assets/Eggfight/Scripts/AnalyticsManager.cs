@@ -132,18 +132,18 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
         Singleton<StoreManager>.Instance.PurchaseComplete += HandlePurchaseComplete;
     }
 
-    void HandleObjSkipped(ObjectiveHolder level)
+    void HandleObjSkipped(ObjectiveHolder objective)
     {
-        var lvlGot = Mathf.CeilToInt(level.LevelStarted / 20f) * 20;
-        var secondsToComplete = (int)(TotalGamePlay - level.ObjectiveStartTime) / 60;
-        GA.API.Design.NewEvent("ObjSkip:" + level.Type + ":" + lvlGot+":"+secondsToComplete);
+        var levelBracket = Mathf.CeilToInt(objective.LevelStarted / 20f) * 20;
+        var minutesToComplete = (int)(TotalGamePlay - objective.ObjectiveStartTime) / 60;
+        GA.API.Design.NewEvent("ObjSkip:" + objective.Type + ":" + levelBracket+":"+minutesToComplete);
     }
 
-    void HandleLevelComplete(ObjectiveHolder level)
+    void HandleLevelComplete(ObjectiveHolder objective)
     {
-        int lvlGot = Mathf.CeilToInt(level.LevelStarted / 20f) * 20;
-        var secondsToComplete = (int)(TotalGamePlay - level.ObjectiveStartTime) / 60;
-        GA.API.Design.NewEvent("ObjComplete:" + level.Type + ":" + lvlGot + ":" + secondsToComplete);
+        int levelBracket = Mathf.CeilToInt(objective.LevelStarted / 20f) * 20;
+        var minutesToComplete = (int)(TotalGamePlay - objective.ObjectiveStartTime) / 60;
+        GA.API.Design.NewEvent("ObjComplete:" + objective.Type + ":" + levelBracket + ":" + minutesToComplete);
     }
 
     void HandleGameEnd()

@@ -214,14 +214,14 @@ public class EggTypeManager : Singleton<EggTypeManager>
         return showInstance;
     }
 
-   public static EggGuyData GetSelectedEggOfRace(EggRaceData EggRace)
+   public static EggGuyData GetSelectedEggOfRace(EggRaceData race)
    {
        
-           if (EggRace.LastChoosenGuyIndex < 0)
+           if (race.LastChoosenGuyIndex < 0)
            {
-               return EggRace.GuyList[0];
+               return race.GuyList[0];
            }
-           return EggRace.GuyList[EggRace.LastChoosenGuyIndex];
+           return race.GuyList[race.LastChoosenGuyIndex];
        
    }
 

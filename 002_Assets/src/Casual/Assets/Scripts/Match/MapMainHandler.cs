@@ -8,7 +8,7 @@ public class MapMainHandler : Singleton<MapMainHandler>{
 
 	public Texture MapThumbnail;
 	
-	private int lastPlayed = 0;
+	private int nextGroundHitIndex = 0;
 	
 	void Start () {
 		Invoke("PlayEggRiseEffect", 1f);
@@ -19,8 +19,8 @@ public class MapMainHandler : Singleton<MapMainHandler>{
 	}
 	
 	public void PlayGroundHitEffect(Vector3 pos) {
-		NGUITools.PlaySound(GroundHitEffect[lastPlayed], 0.2f, Random.Range(0.5f, 1.2f));
-		lastPlayed = (lastPlayed + 1) % GroundHitEffect.Length;
+		NGUITools.PlaySound(GroundHitEffect[nextGroundHitIndex], 0.2f, Random.Range(0.5f, 1.2f));
+		nextGroundHitIndex = (nextGroundHitIndex + 1) % GroundHitEffect.Length;
 	}
 	
 }
