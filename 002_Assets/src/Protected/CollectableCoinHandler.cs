@@ -6,7 +6,7 @@ public class CollectableCoinHandler : MonoBehaviour {
     private bool CoinClaimed = true;
     private void Start()
     {
-        MatchManager.GameEnded += new GameEventManager.GameEvent(this.HandleGameEnded);
+        MatchManager.GameEnded += HandleGameEnded;
         base.Invoke("StartCollecting", 0.2f);
     }
 
@@ -17,7 +17,7 @@ public class CollectableCoinHandler : MonoBehaviour {
 
     private void OnDestroy()
     {
-        MatchManager.GameEnded -= new GameEventManager.GameEvent(this.HandleGameEnded);
+        MatchManager.GameEnded -= HandleGameEnded;
     }
 
     private void HandleGameEnded()

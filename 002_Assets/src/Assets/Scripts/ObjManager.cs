@@ -669,7 +669,7 @@ public class ObjManager : Singleton<ObjManager>
     }
     int RoundDownToTen(int input)
     {
-        return Mathf.FloorToInt((float)input / 10f) * 10;
+        return Mathf.FloorToInt(input / 10f) * 10;
     }
     public string TimeRemainingForNextDaily()
     {

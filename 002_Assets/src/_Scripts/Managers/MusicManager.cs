@@ -54,7 +54,7 @@ public class MusicManager : Singleton<MusicManager>
 		PlayerPrefs.SetInt("PlayMusic", On ? 1 : 0);
 		if (Application.loadedLevelName == "MainMenu01")
 		{
-			((Component)Singleton<MainMenuHandler>.Instance.MusicButton.transform.GetChild(0)).GetComponent<UISprite>().spriteName = (playMusic ? "IconMusicOn" : "IconMusicOff");
+			Singleton<MainMenuHandler>.Instance.MusicButton.transform.GetChild(0).GetComponent<UISprite>().spriteName = (playMusic ? "IconMusicOn" : "IconMusicOff");
 		}
 	}
 
@@ -72,7 +72,7 @@ public class MusicManager : Singleton<MusicManager>
 		PlayerPrefs.SetInt("PlaySound", On ? 1 : 0);
 		if (Application.loadedLevelName == "MainMenu01")
 		{
-			((Component)Singleton<MainMenuHandler>.Instance.SoundButton.transform.GetChild(0)).GetComponent<UISprite>().spriteName = ((!On) ? "IconSoundOff" : "IconSoundOn");
+			Singleton<MainMenuHandler>.Instance.SoundButton.transform.GetChild(0).GetComponent<UISprite>().spriteName = ((!On) ? "IconSoundOff" : "IconSoundOn");
 		}
 		if (!On)
 		{

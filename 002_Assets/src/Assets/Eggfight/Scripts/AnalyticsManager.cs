@@ -149,14 +149,13 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
     void HandleGameEnd()
     {
         StopTimedEventWithDefaultParameters("MatchStarted");
-        string eventName = "MatchEnded";
         int superCount;
         var parameters = new Dictionary<string, string>();
         parameters.Add("OpponentEgg", Singleton<OpponentManager>.Instance.CurrentOpponent.OpponentEggGuy.ToString());
         parameters.Add("DidWin", MatchManager.Instance.DidUserWin().ToString());
         parameters.Add("SuperFinish", MatchManager.Instance.SuperFinish.ToString());
         parameters.Add("PerfectWin", MatchManager.Instance.PerfectFinish.ToString());
-        AddCredit(eventName, parameters);
+        AddCredit("MatchEnded", parameters);
         superCount = Singleton<GameManager>.Instance.EggControllerUser.SuperPowerController.SuperPowerUseCount;
 
         GA.API.Design.NewEvent("Match:MatchType:" + (NetworkManager.IsConnectedToPeer ? "Local" : "Single"));

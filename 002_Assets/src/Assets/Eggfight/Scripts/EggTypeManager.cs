@@ -200,13 +200,11 @@ public class EggTypeManager : Singleton<EggTypeManager>
     public static GameObject CreateShowEggInstance(EggGuyData guyType)
     {
         GameObject showInstance = Instantiate(guyType.Race.ModelFull) as GameObject;
-        var mr = showInstance.GetComponentsInChildren<MeshRenderer>();
-        foreach (var meshRenderer in mr)
+        foreach (var meshRenderer in showInstance.GetComponentsInChildren<MeshRenderer>())
         {
             meshRenderer.material.mainTexture = guyType.EggTexture;
         }
-        var cols = showInstance.GetComponents<Collider>();
-        foreach (var collider in cols)
+        foreach (var collider in showInstance.GetComponents<Collider>())
         {
             Destroy(collider);
         }
@@ -245,18 +243,16 @@ public class EggTypeManager : Singleton<EggTypeManager>
        }
    }
 
-   ResourceRequest _req;
-
    void PreLoadRaceImages()
    {
        foreach (var race in EggRace)
        {
-           _req = Resources.LoadAsync(race.RaceProfileImageName);
+           Resources.LoadAsync(race.RaceProfileImageName);
            if (race.isUnlocked)
            {
                foreach (var guy in race.GuyList)
                {
-                   _req = Resources.LoadAsync(guy.TextureResourceName);
+                   Resources.LoadAsync(guy.TextureResourceName);
                }
            }
        }

@@ -93,15 +93,13 @@ public class MatchManager : MonoBehaviour
 
 	void PreloadEndlessEggs()
 	{
-		ResourceRequest rr;
-
 		int maxEggLevelToGenerate = ObjManager.CurrentLevel+20;
 
 		foreach (EggGuyData eggGuyData in EggTypeManager.Instance.ListOfAllEggsTotal)
 		{
 			if (eggGuyData.MinLvlRequared<=maxEggLevelToGenerate)
 			{
-				rr = Resources.LoadAsync (eggGuyData.TextureResourceName);
+				Resources.LoadAsync (eggGuyData.TextureResourceName);
 			}
 		}
 	}
@@ -255,7 +253,7 @@ public class MatchManager : MonoBehaviour
     public static float GetWinRatio()
     {
         if (CryptoPlayerPrefs.HasKey("TotalMatchCount"))
-            return (float)CryptoPlayerPrefs.GetInt("TotalWinCount", 0) / (float)CryptoPlayerPrefs.GetInt("TotalMatchCount", 0);
+            return (float)CryptoPlayerPrefs.GetInt("TotalWinCount", 0) / CryptoPlayerPrefs.GetInt("TotalMatchCount", 0);
         return 0.5f;
     }
 
