@@ -394,7 +394,7 @@ public class ObjManager : Singleton<ObjManager>
                 }
                 else if (obj.Type == ObjTypes.WinUnderXSeconds)
                 {
-                    if (90f - GameManager.TimeReaminingForEndOfRound < obj.value1)
+                    if (GameManager.TIME_ROUND - GameManager.TimeReaminingForEndOfRound < obj.value1)
                         CheckRaceAndIncrease(ObjTypes.WinUnderXSeconds);
                 }
                 else if (obj.Type == ObjTypes.WinWithoutGettingHitBySuper)

@@ -233,9 +233,9 @@ public class MainMenuHandler : Singleton<MainMenuHandler>
       {
         StartCoroutine(StartEndlessGame());
       }
-      else if (UserManager.EnergyCount < 3)
+      else if (UserManager.EnergyCount < MatchManager.EndlessModePrice)
       {
-        StoreHandler.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack, null, 3);
+        StoreHandler.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack, null, MatchManager.EndlessModePrice);
       }
       else
       {
@@ -243,11 +243,11 @@ public class MainMenuHandler : Singleton<MainMenuHandler>
         {
           if (answer)
           {
-            UserManager.EnergyCount -= 3;
+            UserManager.EnergyCount -= MatchManager.EndlessModePrice;
             StartCoroutine(StartEndlessGame(true));
           }
         });
-        YesNoHandle.Instance.SetPrice(3, true);
+        YesNoHandle.Instance.SetPrice(MatchManager.EndlessModePrice, true);
       }
     }
     else if (go == InfoButton.gameObject)

@@ -43,7 +43,7 @@ public class MusicManager : Singleton<MusicManager>
 			playMusic = false;
 		}
 		IsMusicOn = playMusic;
-		if (playMusic && Application.loadedLevel != 0)
+		if (playMusic && Application.loadedLevel != (int)Scenes.LoadingFromMenuToGame)
 		{
 			MusicPlayer.Play();
 		}
