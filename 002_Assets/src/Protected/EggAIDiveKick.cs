@@ -67,7 +67,7 @@ public class EggAIDiveKick : EggObject {
         {
             this.Difficulty = Mathf.Clamp01((float)MatchManager.EndlessTotalEggCount / 20f);
         }
-        this.set_Border_Ranges();
+        this.SetBorderRanges();
         this.behaviourState = EggAIDiveKick.eggBehaviourState.WaitingToAct;
         this.eggCpu = base.transform.parent.GetComponent<EggController>();
         this.superPower = base.transform.parent.GetComponent<EggSuperPowerController>();
@@ -114,19 +114,19 @@ public class EggAIDiveKick : EggObject {
         if (this.behaviourState == EggAIDiveKick.eggBehaviourState.ReadyToAct)
         {
             this.borderCheck();
-            char c = this.findJumpingAxis();
+            char enemySide = this.findJumpingAxis();
             if (this.enemyCurrentState == EggAIDiveKick.enemyEggCurrentState.Within_Border_1)
             {
-                float num = UnityEngine.Random.Range(0f, 10f);
-                if (c == 'R')
+                float roll = UnityEngine.Random.Range(0f, 10f);
+                if (enemySide == 'R')
                 {
                     base.StartCoroutine(this.jumpWithParameters(UnityEngine.Random.Range(0f, 0.6f - this.Difficulty * 0.5f), UnityEngine.Random.Range(0f, 1f)));
                 }
-                else if (c == 'L')
+                else if (enemySide == 'L')
                 {
                     base.StartCoroutine(this.jumpWithParameters(UnityEngine.Random.Range(0f, 0.6f - this.Difficulty * 0.5f), UnityEngine.Random.Range(-1f, 0f)));
                 }
-                if (num < 5f + this.Difficulty * 4f)
+                if (roll < 5f + this.Difficulty * 4f)
                 {
                     this.behaviourState = EggAIDiveKick.eggBehaviourState.OffensiveAct;
                     base.StartCoroutine(this.jumpWithParameters(UnityEngine.Random.Range(0.2f, 1.5f - this.Difficulty * 0.8f), UnityEngine.Random.Range(-1f, 1f)));
@@ -138,53 +138,53 @@ public class EggAIDiveKick : EggObject {
             }
             else if (this.enemyCurrentState == EggAIDiveKick.enemyEggCurrentState.Within_Border_2)
             {
-                float num2 = UnityEngine.Random.Range(0f, 10f);
-                if (num2 < 4f + 3f * this.Difficulty)
+                float roll = UnityEngine.Random.Range(0f, 10f);
+                if (roll < 4f + 3f * this.Difficulty)
                 {
                     this.behaviourState = EggAIDiveKick.eggBehaviourState.OffensiveAct;
-                    if (c == 'R')
+                    if (enemySide == 'R')
                     {
                         base.StartCoroutine(this.jumpWithParameters(0f, UnityEngine.Random.Range(0f, 1f)));
                     }
-                    else if (c == 'L')
+                    else if (enemySide == 'L')
                     {
                         base.StartCoroutine(this.jumpWithParameters(0f, UnityEngine.Random.Range(-1f, 0f)));
                     }
                     base.StartCoroutine(this.jumpWithParameters(UnityEngine.Random.Range(0.12f, 0.32f), UnityEngine.Random.Range(-1f, 1f)));
                 }
-                else if (num2 < 6f + 2f * this.Difficulty)
+                else if (roll < 6f + 2f * this.Difficulty)
                 {
-                    if (c == 'L')
+                    if (enemySide == 'L')
                     {
                         base.StartCoroutine(this.jumpWithParameters(0f, UnityEngine.Random.Range(0f, 1f)));
                         this.behaviourState = EggAIDiveKick.eggBehaviourState.OffensiveAct;
                     }
-                    else if (c == 'R')
+                    else if (enemySide == 'R')
                     {
                         base.StartCoroutine(this.jumpWithParameters(0f, UnityEngine.Random.Range(-1f, 0f)));
                         this.behaviourState = EggAIDiveKick.eggBehaviourState.OffensiveAct;
                     }
                 }
-                else if (num2 < 8f + 1f * this.Difficulty)
+                else if (roll < 8f + 1f * this.Difficulty)
                 {
-                    if (c == 'R')
+                    if (enemySide == 'R')
                     {
                         base.StartCoroutine(this.jumpWithParameters(0f, UnityEngine.Random.Range(0f, 1f)));
                         this.behaviourState = EggAIDiveKick.eggBehaviourState.DefensiveAct;
                     }
-                    else if (c == 'L')
+                    else if (enemySide == 'L')
                     {
                         base.StartCoroutine(this.jumpWithParameters(0f, UnityEngine.Random.Range(-1f, 0f)));
                         this.behaviourState = EggAIDiveKick.eggBehaviourState.DefensiveAct;
                     }
                 }
             }
-            else if (c == 'L')
+            else if (enemySide == 'L')
             {
                 base.StartCoroutine(this.jumpWithParameters(0f, UnityEngine.Random.Range(0.5f, 1f)));
                 this.behaviourState = EggAIDiveKick.eggBehaviourState.OffensiveAct;
             }
-            else if (c == 'R')
+            else if (enemySide == 'R')
             {
                 base.StartCoroutine(this.jumpWithParameters(0f, UnityEngine.Random.Range(-1f, -0.5f)));
                 this.behaviourState = EggAIDiveKick.eggBehaviourState.OffensiveAct;
@@ -246,7 +246,7 @@ public class EggAIDiveKick : EggObject {
         return result;
     }
 
-    private void set_Border_Ranges()
+    private void SetBorderRanges()
     {
         this.borderRange_3 = 20f;
         this.borderRange_2 = 11f;
@@ -268,16 +268,16 @@ public class EggAIDiveKick : EggObject {
 
     private void borderCheck()
     {
-        float num = this.distanceBetweenEggs(base.gameObject, this.enemyEgg);
-        if (num < this.borderRange_1)
+        float distance = this.distanceBetweenEggs(base.gameObject, this.enemyEgg);
+        if (distance < this.borderRange_1)
         {
             this.enemyCurrentState = EggAIDiveKick.enemyEggCurrentState.Within_Border_1;
         }
-        else if (num < this.borderRange_2)
+        else if (distance < this.borderRange_2)
         {
             this.enemyCurrentState = EggAIDiveKick.enemyEggCurrentState.Within_Border_2;
         }
-        else if (num < this.borderRange_3)
+        else if (distance < this.borderRange_3)
         {
             this.enemyCurrentState = EggAIDiveKick.enemyEggCurrentState.Within_Border_3;
         }

@@ -92,8 +92,8 @@ public class EggGuyData
 
 	public float GetRemainingMinsToCool(){
 		var prefix = "Engy" + Race.Index + "-" + indexInRace;
-		var oldCurrent = CryptoPlayerPrefs.GetFloat (prefix + "c");
-		var remainningCool = (Race.MinutesNeededForFullFill * oldCurrent);
+		var savedHeat = CryptoPlayerPrefs.GetFloat (prefix + "c");
+		var remainningCool = (Race.MinutesNeededForFullFill * savedHeat);
 		var eggTime = CryptoPlayerPrefs.GetInt (prefix + "t");
 		var minFromCool = (StoreManager.GetIntFakeEpoch () - eggTime) / 60.0f;
 		return remainningCool - minFromCool;

@@ -171,14 +171,14 @@ public class OpponentManager : Singleton<OpponentManager>
 		StartCoroutine(opponent.GetPicture("http://graph.facebook.com/" + userId + "/picture?type=large"));
 	}
 
-	private void Shuffle(List<OpponentHolder> alpha)
+	private void Shuffle(List<OpponentHolder> opponents)
 	{
-		for (int i = 0; i < alpha.Count; i++)
+		for (int i = 0; i < opponents.Count; i++)
 		{
-			OpponentHolder temp = alpha[i];
-			int randomIndex = Random.Range(i, alpha.Count);
-			alpha[i] = alpha[randomIndex];
-			alpha[randomIndex] = temp;
+			OpponentHolder temp = opponents[i];
+			int randomIndex = Random.Range(i, opponents.Count);
+			opponents[i] = opponents[randomIndex];
+			opponents[randomIndex] = temp;
 		}
 	}
 
@@ -203,16 +203,16 @@ public class OpponentManager : Singleton<OpponentManager>
 			Debug.LogError("Problem getting random playerlist " + www.error);
 			yield break;
 		}
-		List<object> newlist = Json.Deserialize(www.text) as List<object>;
+		List<object> players = Json.Deserialize(www.text) as List<object>;
 		
-		foreach (var obj in newlist)
+		foreach (var entry in players)
 		{
-			Dictionary<string, object> dic = (obj as Dictionary<string, object>);
-			if (dic["userId"] as string != FacebookManager.ID)
+			Dictionary<string, object> player = entry as Dictionary<string, object>;
+			if (player["userId"] as string != FacebookManager.ID)
 			{
-				OpponentHolder opponent = new OpponentHolder(dic["userName"] as string);
-				opponent.FacebookID = dic["userId"] as string;
-				StartCoroutine(opponent.GetPicture("http://graph.facebook.com/" + dic["userId"] + "/picture?type=large"));
+				OpponentHolder opponent = new OpponentHolder(player["userName"] as string);
+				opponent.FacebookID = player["userId"] as string;
+				StartCoroutine(opponent.GetPicture("http://graph.facebook.com/" + player["userId"] + "/picture?type=large"));
 				OpponentList.Add(opponent);
 				yield return new WaitForSeconds(0.5f);
 			}

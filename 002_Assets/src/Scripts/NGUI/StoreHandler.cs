@@ -83,9 +83,9 @@ public class StoreHandler : Singleton<StoreHandler> {
 
         string sample = "Button:CloseTheShop";
 
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("Scene", Application.loadedLevelName);
-        AnalyticsManager.AddCreditsWithDefaultParameters(sample, dic);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("Scene", Application.loadedLevelName);
+        AnalyticsManager.AddCreditsWithDefaultParameters(sample, parameters);
     }
 
     private void RestoreClicked(GameObject go) {
@@ -137,9 +137,9 @@ public class StoreHandler : Singleton<StoreHandler> {
             cardGO.transform.parent = StoreScrollView.transform;
             cardGO.GetComponent<DragPanelCardMover>().currentCellIndex = i;
 
-            SnapPanel sp = cardGO.GetComponent<SnapPanel>();
-            sp.currentCellIndex = i;
-            sp.SetSnapPanel(springPanel, DistanceBetweenRacePackCards, 0);
+            SnapPanel snapPanel = cardGO.GetComponent<SnapPanel>();
+            snapPanel.currentCellIndex = i;
+            snapPanel.SetSnapPanel(springPanel, DistanceBetweenRacePackCards, 0);
 
             card.InitWithRace(race);
             StoreCardList.Add(card);
@@ -151,10 +151,10 @@ public class StoreHandler : Singleton<StoreHandler> {
         StoreScrollView.transform.localPosition = new Vector3(500, 0, 0);
         StoreScrollView.GetComponent<UIPanel>().clipOffset = new Vector2(-500, 0);
 
-        SpringPanel sprp = StoreScrollView.GetComponent<SpringPanel>();
-        sprp.target = new Vector3((Race.Index - 1) * (DistanceBetweenRacePackCards) * -1, 0, 0);
-        sprp.strength = 5f;
-        sprp.enabled = true;
+        SpringPanel scrollSpring = StoreScrollView.GetComponent<SpringPanel>();
+        scrollSpring.target = new Vector3((Race.Index - 1) * (DistanceBetweenRacePackCards) * -1, 0, 0);
+        scrollSpring.strength = 5f;
+        scrollSpring.enabled = true;
     }
 
     public void InitWithType(StoreManager.StoreItemObject.StoreItemType storeType, Action<bool> callback = null, int AmonthNeeded = 0) {
@@ -185,7 +185,7 @@ public class StoreHandler : Singleton<StoreHandler> {
 
         itemsToUse.Sort((x, y) => { return x.PriceUnity.CompareTo(y.PriceUnity); });
 
-        bool HideDubler = (storeType == StoreManager.StoreItemObject.StoreItemType.GoldPack) && !StoreManager.HasCoinDubler;
+        bool ShowDubler = (storeType == StoreManager.StoreItemObject.StoreItemType.GoldPack) && !StoreManager.HasCoinDubler;
 
         //Add Items
         int PromotionIndex = -1;
@@ -209,7 +209,7 @@ public class StoreHandler : Singleton<StoreHandler> {
             cardGO.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
 
             int offset = i;
-            if (HideDubler && itemsToUse[i].Sponsor == StoreManager.StoreItemObject.SponsorType.None)
+            if (ShowDubler && itemsToUse[i].Sponsor == StoreManager.StoreItemObject.SponsorType.None)
                 offset += 1;
 
             cardGO.transform.localPosition = new Vector3(offset * DistanceBetweenCards, 0, 0);
@@ -218,7 +218,7 @@ public class StoreHandler : Singleton<StoreHandler> {
         }
 
         int indexOfFirstNonOfferCard = itemsToUse.FindIndex(x => x.Sponsor == StoreManager.StoreItemObject.SponsorType.None);
-        if (HideDubler) {
+        if (ShowDubler) {
             CoinDubler = Instantiate(CoinDublerPref) as UnityEngine.GameObject;
             CoinDubler.transform.parent = StoreScrollView.transform;
             CoinDubler.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
@@ -229,10 +229,10 @@ public class StoreHandler : Singleton<StoreHandler> {
         StoreScrollView.transform.localPosition = new Vector3(500, 0, 0);
         StoreScrollView.GetComponent<UIPanel>().clipOffset = new Vector2(-500, 0);
 
-        SpringPanel sp = StoreScrollView.GetComponent<SpringPanel>();
-        sp.target = new Vector3(PromotionIndex == -1 ? -390 : PromotionIndex * -1 * DistanceBetweenCards, 0, 0);
-        sp.strength = 5f;
-        sp.enabled = true;
+        SpringPanel scrollSpring = StoreScrollView.GetComponent<SpringPanel>();
+        scrollSpring.target = new Vector3(PromotionIndex == -1 ? -390 : PromotionIndex * -1 * DistanceBetweenCards, 0, 0);
+        scrollSpring.strength = 5f;
+        scrollSpring.enabled = true;
     }
 
     #endregion Private Methods

@@ -140,19 +140,19 @@ public class PenguenKamikazeHandler : MonoBehaviour {
             }
         }
 
-	public void ControlOnTheGround(float rotationDegreeInZ)
+	public void ControlOnTheGround(float torqueAmount)
 		{
         if (rigidbody)
             {
-            rotationDegreeInZ = Mathf.Clamp(rotationDegreeInZ, -1, 1);
+            torqueAmount = Mathf.Clamp(torqueAmount, -1, 1);
 
             // put the agent on the ground with the given rotation
             // we need a horizontal torq motion to ensure this            
-            if (rotationDegreeInZ != 0)
+            if (torqueAmount != 0)
                 {
-                        var torq = torqueVector * TurnPowerGround * -rotationDegreeInZ * 10.0f;
+                        var torq = torqueVector * TurnPowerGround * -torqueAmount * 10.0f;
                         // torque will be activated in opposite direction if sing different
-                        if (Mathf.Sign(rotationDegreeInZ) * Mathf.Sign(rigidbody.angularVelocity.z)==-1)
+                        if (Mathf.Sign(torqueAmount) * Mathf.Sign(rigidbody.angularVelocity.z)==-1)
                             torq*=RecoverPower;
     
                         rigidbody.AddTorque(torq);

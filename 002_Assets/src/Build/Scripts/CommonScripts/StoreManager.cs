@@ -200,34 +200,34 @@ public class StoreManager : Singleton<StoreManager>
 
     }
 
-    void purchaseSuccessfulEvent(PurchasableItem obj)
+    void purchaseSuccessfulEvent(PurchasableItem purchasedItem)
     {
         StoreHandler.OpenPleaseWait(false);
 
-        StoreManager.StoreItemObject item = FindObjectFromAppleId(obj.Id);
+        StoreManager.StoreItemObject item = FindObjectFromAppleId(purchasedItem.Id);
         if (item == null)
         {
-            Debug.LogError("Product id in inn app purchase is wrong :" + obj.Id);
+            Debug.LogError("Product id in inn app purchase is wrong :" + purchasedItem.Id);
             return;
         }
         HandleStoreItemPurchaseComplete(item);
 
         if (!StoreManager.IsJailBroken)
         {
-            GA.API.Business.NewEvent(item.Type + ":" + obj.Id, "USD", (int)((item.PriceUnity - .01f) * 100));
+            GA.API.Business.NewEvent(item.Type + ":" + purchasedItem.Id, "USD", (int)((item.PriceUnity - .01f) * 100));
             if (FB.IsLoggedIn)
             {
-                FB.AppEvents.LogPurchase((float)obj.priceInLocalCurrency, obj.isoCurrencySymbol);
+                FB.AppEvents.LogPurchase((float)purchasedItem.priceInLocalCurrency, purchasedItem.isoCurrencySymbol);
             }
         }
     }
 
-    void HandleonPurchaseRefunded(PurchasableItem obj)
+    void HandleonPurchaseRefunded(PurchasableItem purchasedItem)
     {
-        StoreManager.StoreItemObject item = FindObjectFromAppleId(obj.Id);
+        StoreManager.StoreItemObject item = FindObjectFromAppleId(purchasedItem.Id);
         if (item == null)
         {
-            Debug.LogError("Product id in HandleonPurchaseRefunded is wrong :" + obj.Id);
+            Debug.LogError("Product id in HandleonPurchaseRefunded is wrong :" + purchasedItem.Id);
             return;
         }
 
@@ -252,16 +252,16 @@ public class StoreManager : Singleton<StoreManager>
                 HasCoinDubler = false;
                 break;
             case StoreManager.StoreItemObject.StoreItemType.RacePack:
-                Singleton<EggTypeManager>.Instance.HandleRacePackRefund(obj.Id);
+                Singleton<EggTypeManager>.Instance.HandleRacePackRefund(purchasedItem.Id);
                 break;
         }
 
         Singleton<UserManager>.Instance.SendRefundToParse(item);
     }
 
-    void purchaseFailedEvent(PurchasableItem obj)
+    void purchaseFailedEvent(PurchasableItem purchasedItem)
     {
-        Debug.Log("purchaseFailedEvent: " + obj.Id);
+        Debug.Log("purchaseFailedEvent: " + purchasedItem.Id);
 
         StoreHandler.OpenPleaseWait(false);
         if (Callback != null)
@@ -269,13 +269,13 @@ public class StoreManager : Singleton<StoreManager>
             Callback(false);
             Callback = null;
         }
-        AnalyticsManager.AddCredit("BuyItem:Failed:" + obj.Id);
+        AnalyticsManager.AddCredit("BuyItem:Failed:" + purchasedItem.Id);
     }
 
-    void purchaseCancelledEvent(PurchasableItem obj)
+    void purchaseCancelledEvent(PurchasableItem purchasedItem)
     {
 
-        Debug.Log("purchaseCancelledEvent: " + obj.Id);
+        Debug.Log("purchaseCancelledEvent: " + purchasedItem.Id);
 
         StoreHandler.OpenPleaseWait(false);
         if (Callback != null)
@@ -283,7 +283,7 @@ public class StoreManager : Singleton<StoreManager>
             Callback(false);
             Callback = null;
         }
-        AnalyticsManager.AddCredit("BuyItem:Cancelled:" + obj.Id);
+        AnalyticsManager.AddCredit("BuyItem:Cancelled:" + purchasedItem.Id);
     }
 
 

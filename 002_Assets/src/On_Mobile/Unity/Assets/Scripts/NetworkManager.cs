@@ -239,11 +239,11 @@ public class NetworkManager : Singleton<NetworkManager>
             case 5://SendMyProfileData
                 int width = BitConverter.ToInt32(byteArray, 1);
                 int height = BitConverter.ToInt32(byteArray, 5);
-                Texture2D tmpTexture = new Texture2D(width, height);
+                Texture2D profilePic = new Texture2D(width, height);
                 byte[] bytes = new byte[byteArray.Length - 9];
                 System.Array.Copy(byteArray, 9, bytes, 0, bytes.Length);
-                tmpTexture.LoadImage(bytes);
-                OpponentData.ProfilePic = tmpTexture;
+                profilePic.LoadImage(bytes);
+                OpponentData.ProfilePic = profilePic;
                 break;
             case 6://SendReadySignal
                 if (IsOpponentReady)
@@ -373,12 +373,12 @@ public class NetworkManager : Singleton<NetworkManager>
         //ProfilePic
         if (FacebookManager.ProfilePic != FacebookManager.Instance.DefaultProfilePic)
         {
-            byte[] tmpPictureBytes = FacebookManager.ProfilePic.EncodeToPNG();
-            data = new byte[tmpPictureBytes.Length + 9];
+            byte[] pictureBytes = FacebookManager.ProfilePic.EncodeToPNG();
+            data = new byte[pictureBytes.Length + 9];
             data[0] = 5;
             System.BitConverter.GetBytes(FacebookManager.ProfilePic.width).CopyTo(data, 1);
             System.BitConverter.GetBytes(FacebookManager.ProfilePic.height).CopyTo(data, 5);
-            tmpPictureBytes.CopyTo(data, 9);
+            pictureBytes.CopyTo(data, 9);
             SendMessegeToPeer(data);
         }
 
@@ -394,13 +394,13 @@ public class NetworkManager : Singleton<NetworkManager>
     {
         CancelInvoke("ForceStart");
         IsLocalPlayerReady = true;
-        byte[] rti = new byte[1 + sizeof(int)*2];
-        rti[0] = 6;
-        BitConverter.GetBytes(Singleton<UserManager>.Instance.ChoosenEggGuy.Race.Index).CopyTo(rti, 1);
-        BitConverter.GetBytes(Singleton<UserManager>.Instance.ChoosenEggGuy.indexInRace).CopyTo(rti, 5);
+        byte[] data = new byte[1 + sizeof(int)*2];
+        data[0] = 6;
+        BitConverter.GetBytes(Singleton<UserManager>.Instance.ChoosenEggGuy.Race.Index).CopyTo(data, 1);
+        BitConverter.GetBytes(Singleton<UserManager>.Instance.ChoosenEggGuy.indexInRace).CopyTo(data, 5);
         
-        SendMessegeToPeer(rti);
-        StartCoroutine(Resend(rti));
+        SendMessegeToPeer(data);
+        StartCoroutine(Resend(data));
     }
 
     public void SendSuperPowerTouch2D(float x, float y)
@@ -699,15 +699,15 @@ public class NetworkManager : Singleton<NetworkManager>
 
     private float GetRealTimeFromByte(byte byteTime)
     {
-        float COB = SyncedTime;
-        float MMT = byteTime * 8f / 1000f;
-        float TAM = SyncedTime % 2;
-        COB = (COB - TAM) + MMT;
-        if(TAM > MMT)
+        float realTime = SyncedTime;
+        float packedOffset = byteTime * 8f / 1000f;
+        float currentOffset = SyncedTime % 2;
+        realTime = (realTime - currentOffset) + packedOffset;
+        if(currentOffset > packedOffset)
         {
-            COB += 2;
+            realTime += 2;
         }
-        return COB;
+        return realTime;
     }
 
   
