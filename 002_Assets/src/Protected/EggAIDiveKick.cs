@@ -65,7 +65,7 @@ public class EggAIDiveKick : EggObject {
         }
         if (MatchManager.CurrentGameMode == MatchManager.GameType.Endless)
         {
-            this.Difficulty = Mathf.Clamp01((float)MatchManager.EndlessTotalEggCount / 20f);
+            this.Difficulty = Mathf.Clamp01(MatchManager.EndlessTotalEggCount / 20f);
         }
         this.SetBorderRanges();
         this.behaviourState = EggAIDiveKick.eggBehaviourState.WaitingToAct;
@@ -73,7 +73,7 @@ public class EggAIDiveKick : EggObject {
         this.superPower = base.transform.parent.GetComponent<EggSuperPowerController>();
         if (!NetworkManager.IsConnectedToPeer && !TutorialManager.TutorialInAction && MatchManager.CurrentGameMode != MatchManager.GameType.Endless)
         {
-            base.InvokeRepeating("UseSuperPowerIfFull", (float)UnityEngine.Random.Range(6, 12), 3f);
+            base.InvokeRepeating("UseSuperPowerIfFull", UnityEngine.Random.Range(6, 12), 3f);
         }
     }
 
@@ -255,7 +255,7 @@ public class EggAIDiveKick : EggObject {
 
     private float distanceBetweenEggs(GameObject egg1, GameObject egg2)
     {
-        return (float)Math.Sqrt((double)((float)Math.Pow((double)(egg1.transform.position.x - egg2.transform.position.x), 2.0) + (float)Math.Pow((double)(egg1.transform.position.y - egg2.transform.position.y), 2.0) + (float)Math.Pow((double)(egg1.transform.position.z - egg2.transform.position.z), 2.0)));
+        return (float)Math.Sqrt((float)Math.Pow(egg1.transform.position.x - egg2.transform.position.x, 2.0) + (float)Math.Pow(egg1.transform.position.y - egg2.transform.position.y, 2.0) + (float)Math.Pow(egg1.transform.position.z - egg2.transform.position.z, 2.0));
     }
 
     private void groundedCheck()

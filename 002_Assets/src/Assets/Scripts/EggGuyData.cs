@@ -128,7 +128,7 @@ public class EggGuyData
         Armor = (int)(GetTierMultiplier() * (Race.Armor));
 
         HeatPerEnergy = 1f / Race.CoolEnergyCount;
-        MinsPerEnergy = (float)Race.MinutesNeededForFullFill / (float)Race.CoolEnergyCount;
+        MinsPerEnergy = (float)Race.MinutesNeededForFullFill / Race.CoolEnergyCount;
     }
 
     public override string ToString()

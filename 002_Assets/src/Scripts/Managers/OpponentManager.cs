@@ -263,8 +263,7 @@ public class OpponentHolder
 		{
 			EggIndex = Mathf.Clamp(UnityEngine.Random.Range(levelEggindex - 2, levelEggindex + 1), 0, allEggs.Count);
 		}
-		EggGuyData randomEgg = allEggs[EggIndex];
-		OpponentEggGuy = randomEgg;
+		OpponentEggGuy = allEggs[EggIndex];
 		ProfilePic = Singleton<OpponentManager>.Instance.OfflineOpponentIcons[UnityEngine.Random.Range(0, Singleton<OpponentManager>.Instance.OfflineOpponentIcons.Length)];
 	}
 

@@ -81,11 +81,9 @@ public class StoreHandler : Singleton<StoreHandler> {
 
         Callback = null;
 
-        string sample = "Button:CloseTheShop";
-
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("Scene", Application.loadedLevelName);
-        AnalyticsManager.AddCreditsWithDefaultParameters(sample, parameters);
+        AnalyticsManager.AddCreditsWithDefaultParameters("Button:CloseTheShop", parameters);
     }
 
     private void RestoreClicked(GameObject go) {

@@ -294,7 +294,7 @@ public class StoreManager : Singleton<StoreManager>
         {
             if (Promotion)
             {
-                UserManager.GoldCount += (int)((float)storeItem.Amonth * StoreManager.PromotionMultiplier); ;
+                UserManager.GoldCount += (int)(storeItem.Amonth * StoreManager.PromotionMultiplier); ;
             }
             else
             {
@@ -305,7 +305,7 @@ public class StoreManager : Singleton<StoreManager>
         {
             if (Promotion)
             {
-                UserManager.EnergyCount += (int)((float)storeItem.Amonth * StoreManager.PromotionMultiplier); ;
+                UserManager.EnergyCount += (int)(storeItem.Amonth * StoreManager.PromotionMultiplier); ;
             }
             else
             {

@@ -409,10 +409,8 @@ public class NetworkManager : Singleton<NetworkManager>
             return;
         byte[] data = new byte[1 + 2 * sizeof(float)];
         data[0] = 13;
-        byte[] bytes = BitConverter.GetBytes(x);
-        bytes.CopyTo(data, 1);
-        byte[] bytes2 = BitConverter.GetBytes(y);
-        bytes2.CopyTo(data, 5);
+        BitConverter.GetBytes(x).CopyTo(data, 1);
+        BitConverter.GetBytes(y).CopyTo(data, 5);
         SendMessegeToPeer(data);
     }
 
@@ -429,8 +427,7 @@ public class NetworkManager : Singleton<NetworkManager>
     {
         byte[] data = new byte[1 + sizeof(float)];
         data[0] = 0;
-        byte[] byteArray = BitConverter.GetBytes(screenPositionNormalized);
-        byteArray.CopyTo(data, 1);
+        BitConverter.GetBytes(screenPositionNormalized).CopyTo(data, 1);
         SendMessegeToPeer(data);
     }
 
@@ -438,8 +435,7 @@ public class NetworkManager : Singleton<NetworkManager>
     {
         byte[] data = new byte[1 + sizeof(float)];
         data[0] = 18;
-        byte[] byteArray = BitConverter.GetBytes(angle);
-        byteArray.CopyTo(data, 1);
+        BitConverter.GetBytes(angle).CopyTo(data, 1);
         SendMessegeToPeer(data);
     }
 
@@ -452,14 +448,10 @@ public class NetworkManager : Singleton<NetworkManager>
       
         byte[] data = new byte[1 + 16];
         data[0] = 2;
-        byte[] byteArray = BitConverter.GetBytes(x);
-        byteArray.CopyTo(data, 1);
-        byte[] byteArray2 = BitConverter.GetBytes(y);
-        byteArray2.CopyTo(data, 5);
-        byte[] byteArray3 = BitConverter.GetBytes(r);
-        byteArray3.CopyTo(data, 9);
-        byte[] byteArray4 = BitConverter.GetBytes(SyncedTime);
-        byteArray4.CopyTo(data, 13);
+        BitConverter.GetBytes(x).CopyTo(data, 1);
+        BitConverter.GetBytes(y).CopyTo(data, 5);
+        BitConverter.GetBytes(r).CopyTo(data, 9);
+        BitConverter.GetBytes(SyncedTime).CopyTo(data, 13);
         SendMessegeToPeer(data, false);
     }
 
@@ -474,8 +466,7 @@ public class NetworkManager : Singleton<NetworkManager>
     {
         byte[] data = new byte[1 + sizeof(float)];
         data[0] = 7;
-        byte[] byteArray = BitConverter.GetBytes(health);
-        byteArray.CopyTo(data, 1);
+        BitConverter.GetBytes(health).CopyTo(data, 1);
         SendMessegeToPeer(data);
     }
 
@@ -483,8 +474,7 @@ public class NetworkManager : Singleton<NetworkManager>
     {
         byte[] data = new byte[1 + sizeof(float)];
         data[0] = 8;
-        byte[] byteArray = BitConverter.GetBytes(fillAmonth);
-        byteArray.CopyTo(data, 1);
+        BitConverter.GetBytes(fillAmonth).CopyTo(data, 1);
         SendMessegeToPeer(data);
     }
 
@@ -523,8 +513,7 @@ public class NetworkManager : Singleton<NetworkManager>
         }
         byte[] data = new byte[1 + sizeof(float)];
         data[0] = 15;
-        byte[] byteArray = BitConverter.GetBytes(timeRemaining);
-        byteArray.CopyTo(data, 1);
+        BitConverter.GetBytes(timeRemaining).CopyTo(data, 1);
         SendMessegeToPeer(data, false);
     }
 
@@ -637,8 +626,7 @@ public class NetworkManager : Singleton<NetworkManager>
     {
         byte[] data = new byte[1 + sizeof(float)];
         data[0] = 23;
-        byte[] byteArray = BitConverter.GetBytes(Time.unscaledTime);
-        byteArray.CopyTo(data, 1);
+        BitConverter.GetBytes(Time.unscaledTime).CopyTo(data, 1);
         SendMessegeToPeer(data);
     }
 
@@ -734,7 +722,7 @@ public class NetworkManager : Singleton<NetworkManager>
             string version = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
 
             int dotIndex = version.IndexOf('.');
-            bool parsed = float.TryParse(dotIndex > 0 ? version.Substring(0, dotIndex) : version, out iosVersion);
+            float.TryParse(dotIndex > 0 ? version.Substring(0, dotIndex) : version, out iosVersion);
 
             return iosVersion;
         }
