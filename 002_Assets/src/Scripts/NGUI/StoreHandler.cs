@@ -192,7 +192,7 @@ public class StoreHandler : Singleton<StoreHandler> {
 
             UnityEngine.GameObject cardGO = card.gameObject;
             bool HasPromotionNow = false;
-            if (AmonthNeeded > 0 && (itemsToUse[i].Amonth * 0.5f) >= AmonthNeeded &&
+            if (AmonthNeeded > 0 && (itemsToUse[i].Amonth * StoreManager.PromotionMultiplier) >= AmonthNeeded &&
                 itemsToUse[i].Sponsor == StoreManager.StoreItemObject.SponsorType.None) {
                 HasPromotionNow = true;
                 AmonthNeeded = 0;
