@@ -144,7 +144,6 @@ public class TopBarGuiHandler : MonoBehaviour {
     private void CoinButtonClick(GameObject go) {
         Singleton<StoreHandler>.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.GoldPack);
 
-
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("Scene", Application.loadedLevelName);
         AnalyticsManager.AddCreditsWithDefaultParameters("Button:CoinButtonClick", parameters);
@@ -152,7 +151,6 @@ public class TopBarGuiHandler : MonoBehaviour {
 
     private void EnergyButtonClick(GameObject go) {
         Singleton<StoreHandler>.Instance.InitWithType(StoreManager.StoreItemObject.StoreItemType.EnergyPack);
-
 
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("Scene", Application.loadedLevelName);
@@ -170,7 +168,6 @@ public class TopBarGuiHandler : MonoBehaviour {
 
     private void ObjectiveButtonClick(GameObject go) {
         OpenObjectivesTab(!ObjectiveIsOpen);
-
 
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("Scene", Application.loadedLevelName);

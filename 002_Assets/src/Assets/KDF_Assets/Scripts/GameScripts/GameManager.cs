@@ -183,8 +183,6 @@ public class GameManager : Singleton<GameManager>
         else {
             Singleton<NetworkManager>.Instance.SendReadyForFight();
         }
-
-		
 	}
 	
 	private void SpawnOpponent(EggGuyData guyInRace)

@@ -724,7 +724,6 @@ public class EggController : MonoBehaviour
 			return;
 		}
 
-
 		float healthreducePercent;
 
         var point = healthReduceMessage.pointOfContact + new Vector3(0,0,1f);

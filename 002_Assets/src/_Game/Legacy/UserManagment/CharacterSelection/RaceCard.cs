@@ -229,7 +229,6 @@ public class RaceCard : MonoBehaviour {
         }
 
 
-
         spriteCharacterPortrait.mainTexture = EggRace.RaceProfileImage;
         spriteCharacterPortraitMini.mainTexture = EggRace.RaceProfileImage;
         labelCharacterName.text = Localization.Get(EggRace.RaceType.ToString());
